@@ -252,7 +252,7 @@ namespace RoutingTable
                 IntPtr addrHandle = h.AddrOfPinnedObject();
 
                 //Jump the fist 4 bytes wich is the number of rows
-                addrHandle = new IntPtr(addrHandle.ToInt32() + 4);
+                addrHandle = addrHandle.Increment(4);
 
                 // Only the low byte of the row count is read, so tables above 255 rows are cut
                 // short.

@@ -1,11 +1,11 @@
 namespace Fenbelix.Sensor
 {
     /// <summary>
-    /// Selects how packets are captured: libPcap through SharpPcap, or Native.
+    /// Selects how packets are captured: LibPcap through SharpPcap, or Native.
     /// </summary>
     public enum CaptureMode
     {
-        libPcap,
+        LibPcap,
         Native        
     }
 }

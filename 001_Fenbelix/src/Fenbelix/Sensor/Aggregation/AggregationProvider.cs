@@ -10,7 +10,7 @@ namespace Fenbelix.Sensor.Aggregation
     /// </summary>
     public enum AggregationSchemeType
     {
-        None,
+        Default,
         AS,
         DestinationPrefix,
         Prefix,
@@ -21,7 +21,8 @@ namespace Fenbelix.Sensor.Aggregation
         PrefixToS,
         ProtocolPortToS,
         SourcePrefixToS,
-        PrefixPort
+        PrefixPort,
+        Custom
     }
 
     /// <summary>

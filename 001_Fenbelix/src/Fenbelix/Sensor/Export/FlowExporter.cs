@@ -42,7 +42,9 @@ namespace Fenbelix.Sensor.Export
       aggregationScheme = AggregationSchemeFactory.GetAggregationScheme(schemeOptions.SchemeType, schemeOptions);
 
       exportOptions = exportOpts;
-      sender = FlowExportSender.GetExporter(exportOptions , udpsender);
+      // A scheme that aggregates writes its records by its own template; otherwise the default one.
+      sender = FlowExportSender.GetExporter(new FlowExportOptions { ExportEngine = exportOptions.ExportEngine,
+        DefaultTemplate = aggregationScheme.FlowSetTemplate ?? exportOptions.DefaultTemplate }, udpsender);
 
     }
 
@@ -65,7 +67,7 @@ namespace Fenbelix.Sensor.Export
       {
         // Aggregated entries are not necessarily sent in this run. Only what the scheme hands back
         // from GetEntriesToExport goes out, so it may hold flows over to later runs.
-        if (aggregationScheme.SchemeType != AggregationSchemeType.None)
+        if (aggregationScheme.SchemeType != AggregationSchemeType.Default)
         {
           for (int i = 0; i < entriesToSend.Count; i++)
           {

@@ -12,7 +12,7 @@ namespace Fenbelix.Sensor.Aggregation.Schemes
         /// <summary>
         /// This scheme keeps no cache, so nothing is ever aggregated or exported.
         /// </summary>
-        public AggregationSchemeType SchemeType { get { return AggregationSchemeType.None; } }
+        public AggregationSchemeType SchemeType { get { return AggregationSchemeType.Default; } }
 
         public V9Template FlowSetTemplate
         {
