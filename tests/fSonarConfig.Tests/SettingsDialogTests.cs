@@ -27,7 +27,7 @@ public class SettingsDialogTests
     {
         var template = new V9Template(302);
         template.AddFieldsRange(V9Netflow.Fields.Keys.Take(3).Reverse().ToList());
-        var saved = new Settings { CaptureMode = CaptureMode.libPcap, CaptureAll = true, DetectNextHopAddress = false,
+        var saved = new Settings { CaptureMode = CaptureMode.LibPcap, CaptureAll = true, DetectNextHopAddress = false,
                                    RemoteHost = "127.0.0.1:9995", RemotePort = 9996 };
         saved.FlowExport.ExportEngine = FlowExportFormat.NetFlowV9;
         saved.FlowExport.DefaultTemplate = template;
@@ -53,7 +53,7 @@ public class SettingsDialogTests
         File.Delete(file);
         Assert.Equal("127.0.0.1", back.RemoteHost);
         Assert.Equal(9996, back.RemotePort);
-        Assert.Equal(CaptureMode.libPcap, back.CaptureMode);
+        Assert.Equal(CaptureMode.LibPcap, back.CaptureMode);
         Assert.True(back.CaptureAll);
         Assert.False(back.DetectNextHopAddress);
         Assert.Equal(FlowExportFormat.NetFlowV9, back.FlowExport.ExportEngine);

@@ -361,7 +361,7 @@ namespace fSonarConfig
 
         private void CaptureMode_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if ((Fenbelix.Sensor.CaptureMode)CaptureModeList.SelectedValue == Fenbelix.Sensor.CaptureMode.libPcap)
+            if ((Fenbelix.Sensor.CaptureMode)CaptureModeList.SelectedValue == Fenbelix.Sensor.CaptureMode.LibPcap)
             {
                 InitLibPcapInterfaces();
             }
