@@ -15,7 +15,7 @@ public class V5Netflow : Netflow
         base(version, sysuptime, id, initial_sequence)
     {
         v5header.header = header;
-        // sysuptime is stored as given, not swapped like the base copy.
+        // Each packet replaces this with the current uptime in network order (createPacket).
         v5header.sysUptime = sysuptime;
     }
 
@@ -34,6 +34,8 @@ public class V5Netflow : Netflow
 
         // Both fields receive whole seconds, so the nanosecond field holds the seconds value too.
         v5header.unix_nsecs = v5header.unix_secs = FlowBuilderHelpers.reverseByteOrder((uint)ts.TotalSeconds);
+        // The flows' times are milliseconds on this clock.
+        v5header.sysUptime = FlowBuilderHelpers.reverseByteOrder((uint)Environment.TickCount);
 
         v5header.header.Count = FlowBuilderHelpers.reverseByteOrder((ushort)flows.Count);
 

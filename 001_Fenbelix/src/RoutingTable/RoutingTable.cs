@@ -764,11 +764,11 @@ namespace RoutingTable
         /// </summary>
         /// <param name="ip">The destination IP as binary directional number</param>
         /// <returns>A valid IRoute if any, null otherwise</returns>
-        /// <remarks>The metric value is used to select the route - lower is better.</remarks>
+        /// <remarks>The longest prefix is used to select the route, then the metric - lower is better.</remarks>
         /// <remarks>http://msdn.microsoft.com/en-us/library/aa372276(VS.85).aspx</remarks>
         public Route GetRouteForIP(uint ip)
         {
-            SortedList<int, Route> routes = new SortedList<int, Route>();
+            SortedList<long, Route> routes = new SortedList<long, Route>();
 
             foreach (Route route in this.m_routes)
             {
@@ -776,9 +776,10 @@ namespace RoutingTable
                 // holds any.
                 if (route.RouteIPv4Addresses.IsRouteValidForIP(ip))
                 {
-                    if (!routes.ContainsKey(route.Metric))
+                    long key = ((long)(32 - route.RouteIPv4Addresses.ForwardMaskLength) << 32) + route.Metric;
+                    if (!routes.ContainsKey(key))
                     {
-                        routes.Add(route.Metric, route);
+                        routes.Add(key, route);
                     }
                 }
             }

@@ -65,12 +65,12 @@ namespace Fenbelix.Sensor.Export
                 p.srcAddr = entry.flowEntry.sourceIPv4Address;
                 p.dstAddr = entry.flowEntry.destinationIPv4Address;
                 p.nextHop = entry.flowEntry.ipNextHopIPv4Address;
-                p.output = (UInt16)entry.flowEntry.egressInterface;
-                p.input = (UInt16)entry.flowEntry.ingressInterface;
+                p.output = FlowBuilderHelpers.reverseByteOrder((UInt16)entry.flowEntry.egressInterface);
+                p.input = FlowBuilderHelpers.reverseByteOrder((UInt16)entry.flowEntry.ingressInterface);
                 p.pkts = entry.flowEntry.packetDeltaCount;
                 p.octets = entry.flowEntry.octetDeltaCount;
-                // Times and ports are byte-swapped here before packing, while addresses and
-                // counters are copied unchanged.
+                // Interfaces, times and ports are byte-swapped here before packing, while addresses
+                // and counters are copied unchanged (V5Netflow swaps the counters).
                 p.first = FlowBuilderHelpers.reverseByteOrder(entry.flowEntry.flowStartSysUpTime);
                 p.last = FlowBuilderHelpers.reverseByteOrder(entry.flowEntry.flowEndSysUpTime);
                 p.srcPort = FlowBuilderHelpers.reverseByteOrder(entry.flowEntry.sourceTransportPort);
