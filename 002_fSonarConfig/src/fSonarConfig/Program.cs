@@ -40,7 +40,7 @@ namespace fSonarConfig
                         string username = null;
                         string password = null;
                         string description = "fSonar sensor";
-                        QuataRo.Shared.Components.ServiceInstallerAPI.InstallService(svcPath, svcName, svcName, username, password, description);
+                        ServiceInstallerApi.InstallService(svcPath, svcName, svcName, username, password, description);
                         Environment.Exit(0);
                     }
                     else if (commandline[1] == "uninstall")
@@ -56,7 +56,7 @@ namespace fSonarConfig
                             }
                             catch { }
                         }
-                        QuataRo.Shared.Components.ServiceInstallerAPI.UnInstallService(svcName);
+                        ServiceInstallerApi.UnInstallService(svcName);
                         // Gives the service manager time to finish the removal before the process
                         // exits.
                         System.Threading.Thread.Sleep(2000);

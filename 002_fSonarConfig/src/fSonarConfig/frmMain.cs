@@ -122,12 +122,12 @@ namespace fSonarConfig
         private void tmrRefreshStatus_Tick(object sender, EventArgs e)
         {
             // Check for service/driver installation
-            if (ServiceInstallerAPI.IsServiceInstalled(svcName))
+            if (ServiceInstallerApi.IsServiceInstalled(svcName))
             {
                 // Only the not-installed branch below turns the status label into a link.
                 // tslStatus_Click installs the service only when IsLink is true.
                 tslStatus.IsLink = false;
-                var status = ServiceInstallerAPI.ServiceStatus(svcName);
+                var status = ServiceInstallerApi.ServiceStatus(svcName);
 
                 if (status == ServiceControllerStatus.Stopped)
                 {
@@ -204,7 +204,7 @@ namespace fSonarConfig
                     // 129 is a custom service control code. It tells the running service that the
                     // file changed. It is sent only after ToFile, so the service reads the saved
                     // settings.
-                    ServiceInstallerAPI.ServiceSendSignal(svcName, 129);
+                    ServiceInstallerApi.ServiceSendSignal(svcName, 129);
                 }
             }
         }
@@ -430,12 +430,22 @@ namespace fSonarConfig
                 try
                 {
                     // Install sensor service
-                    ServiceInstallerAPI.InstallService(svcPath, svcName, "fSonar sensor");
+                    ServiceInstallerApi.InstallService(svcPath, svcName, svcName, null, null, "fSonar sensor");
                 }
                 catch
                 {
                 }
             }
+        }
+
+        /// <summary>
+        /// Handles the Click event of the tsbInstallUninstall control: installs while the Tag is
+        /// "1" (not installed), removes otherwise.
+        /// </summary>
+        private void tsbInstallUninstall_Click(object sender, EventArgs e)
+        {
+            if ((string)tsbInstallUninstall.Tag == "1") ServiceInstallerApi.InstallService(svcPath, svcName, svcName, null, null, "fSonar sensor");
+            else ServiceInstallerApi.UnInstallService(svcName);
         }
 
         /// <summary>
@@ -646,6 +656,7 @@ namespace fSonarConfig
             tsbInstallUninstall.Image = ProgramResources.cog;
             resources.ApplyResources(tsbInstallUninstall, "tsbInstallUninstall");
             tsbInstallUninstall.Name = "tsbInstallUninstall";
+            tsbInstallUninstall.Click += tsbInstallUninstall_Click;
             // 
             // tsbStop
             // 
