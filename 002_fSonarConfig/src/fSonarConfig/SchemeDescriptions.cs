@@ -20,6 +20,7 @@ namespace fSonarConfig
             { AggregationSchemeType.DestinationPrefix, Resources.AggregationSchemeDestinationPrefixDescription },
             { AggregationSchemeType.DestinationPrefixToS, Resources.AggregationSchemeDestinationPrefixToSDescription },
             { AggregationSchemeType.Custom, Resources.AggregationSchemeCustomDescription },
+            { AggregationSchemeType.Default, Resources.AggregationSchemeCustomDescription },
             { AggregationSchemeType.Prefix, Resources.AggregationSchemePrefixDescription },
             { AggregationSchemeType.PrefixPort, Resources.AggregationSchemePrefixPortDescription },
             { AggregationSchemeType.PrefixToS, Resources.AggregationSchemePrefixToSDescription },
