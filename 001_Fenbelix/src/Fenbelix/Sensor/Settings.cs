@@ -44,7 +44,7 @@ namespace Fenbelix.Sensor
         public void ToFile(String Filename)
         {
             // create directory if not exists
-            String dir = Path.GetDirectoryName(Filename) + "\\";
+            String dir = Path.GetDirectoryName(Filename) + Path.DirectorySeparatorChar;
             if (!Directory.Exists(dir)) Directory.CreateDirectory(Path.GetDirectoryName(dir));
             XmlSerializer xmlser = new XmlSerializer(typeof(Settings));
             // The writer is not disposed if Serialize throws, leaving the file open.
