@@ -284,7 +284,7 @@ namespace QuataRo.Activation.Common
 			txtKeyDescription.Text = CurrentLicense.Key.KeyDescription.ToString();
 
 
-			if (CurrentLicense.Verify() == LicenseResult.Valid)
+			if (CurrentLicense.Verify() == enumVerifyResult.OK)
 			{
 
 				lblKeyValid.Text = string.Empty;
