@@ -42,11 +42,11 @@ namespace fSonar
             }
 
             // The "debug" profile runs the service in the console instead of under the service
-            // control manager, and it waits for Enter before exiting.
+            // control manager; once the device menu is answered it waits for Enter before exiting.
             if (profile == "debug")
             {
                 var service = new SensorService(profile);
-                service.StartDebug();
+                service.StartDebug().Wait();
                 Console.ReadLine();
                 Environment.Exit(0);
                 

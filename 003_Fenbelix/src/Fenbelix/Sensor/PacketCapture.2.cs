@@ -102,7 +102,7 @@ namespace Fenbelix.Sensor
                     ActiveDevice.Filter = ActiveDeviceSettings.CaptureFilter;
                 }
                 //Open device
-                ActiveDevice.Open(SharpPcap.DeviceMode.Promiscuous);
+                ActiveDevice.Open(SharpPcap.DeviceModes.Promiscuous);
                 //Start capture
                 ActiveDevice.StartCapture();
 
@@ -145,14 +145,14 @@ namespace Fenbelix.Sensor
 
         }
 
-        private void NewPacketArrival(Object sender, CaptureEventArgs e)
+        private void NewPacketArrival(Object sender, SharpPcap.PacketCapture e)
         {
             try
             {
                 //Add packet to the queue (it will be processed by packetqueuepoller)
                 lock (QueueLock)
                 {
-                    PacketQueue.Add(e.Packet);
+                    PacketQueue.Add(e.GetPacket());
                     if (PacketQueue.Count >= QueueSizeLimit)
                     {
                         // Reaching the limit discards every queued packet, not just the newest, so
@@ -187,7 +187,7 @@ namespace Fenbelix.Sensor
                 if (packet is EthernetPacket eth)
                 {
                     //Determing packet direction
-                    if (eth.SourceHwAddress.ToString() == ActiveDeviceSettings.PhysicalAddress)
+                    if (eth.SourceHardwareAddress.ToString() == ActiveDeviceSettings.PhysicalAddress)
                     {
                         OutFlag = true;
                     }
@@ -199,7 +199,7 @@ namespace Fenbelix.Sensor
                     (ActiveDeviceSettings.CaptureOutgoing && (OutFlag == true)))
                 {
                     //Extract IP packet
-                    if (PacketDotNet.IpPacket.GetEncapsulated(packet) != null)
+                    if (packet.Extract<IPPacket>() != null)
                     {
                         //Process packet (create bidirectional session, update flow)
                         exporter.ProcessIPPacket(packet, p.Timeval);

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Management;
 
 using SharpPcap;
-using SharpPcap.WinPcap;
 using SharpPcap.LibPcap;
 
 using PacketDotNet;
@@ -16,7 +15,6 @@ using PacketDotNet.Utils;
 using System.Threading;
 using System.ServiceProcess;
 using System.Threading.Tasks;
-using Fenbelix.Sensor.MTModels;
 
 namespace Fenbelix.Sensor
 {
@@ -27,7 +25,7 @@ namespace Fenbelix.Sensor
     class CaptureDevicesManager
     {
 
-        public static Task Initilize(CaptureDevices devcap, Settings settings, CancellationToken ct)
+        public static Task Initilize(CaptureDevices devcap, Settings settings, CancellationToken ct, Action<CaptureDevices> started)
         { 
             try{ 
                  return Task.Run(() =>     
@@ -35,11 +33,12 @@ namespace Fenbelix.Sensor
                     while (!ct.IsCancellationRequested)
                     {  
                         try{
-                               // This assigns only the lambda's copy of the parameter, so the
-                               // caller's field keeps its old value.
+                               // The started devices are handed back through started, so the
+                               // caller's field holds the running capture.
                                devcap = new CaptureDevices(settings);
                                devcap.ChooseInterfaces();
                                devcap.StartCapture();
+                               started(devcap);
                         }catch(Exception ex)
                         {
                             LogWriter.WriteEvent(ex.Message, EventLogEntryType.Error);
@@ -168,9 +167,9 @@ namespace Fenbelix.Sensor
             
             var cdlist = LibPcapLiveDeviceList.Instance;
             
-            string version = System.Reflection.Assembly.GetAssembly(typeof(SharpPcap.Version)).GetName().Version.ToString();
+            string version = System.Reflection.Assembly.GetAssembly(typeof(SharpPcap.Pcap)).GetName().Version.ToString();
             
-            Console.WriteLine("fSonar version {0}, SharpPcap version {1}", version, SharpPcap.Version.VersionString);
+            Console.WriteLine("fSonar version {0}, SharpPcap version {1}", version, SharpPcap.Pcap.SharpPcapVersion);
             Console.WriteLine("fSonar will send flows to {0} {1}", settings.RemoteHost, settings.RemotePort );
 
             if (cdlist.Count < 1)

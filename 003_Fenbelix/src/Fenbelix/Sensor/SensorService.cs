@@ -78,7 +78,7 @@ namespace Fenbelix.Sensor
             // The token source is created before capture starts so that OnStop can cancel the
             // retry loop.
             _cts = new CancellationTokenSource();
-            CaptureDevicesManager.Initilize(devcap, this._settings, _cts.Token);
+            _task = CaptureDevicesManager.Initilize(devcap, this._settings, _cts.Token, d => devcap = d);
 
             ExitCode = 0;
             base.OnStart(args);
@@ -153,10 +153,12 @@ namespace Fenbelix.Sensor
             base.OnPause();
         }
 
-        internal void StartDebug()
+        internal Task StartDebug()
         {
-            // Runs the same start path the service control manager uses, with no arguments.
+            // Runs the same start path the service control manager uses, with no arguments, and
+            // returns the capture task.
             OnStart(new string[] {});
+            return _task;
         }
 
         private void InitializeComponent()
