@@ -14,7 +14,7 @@ namespace fSonarConfig
             Text = Properties.Resources.AboutTitle;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(320, 110);
             var btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(233, 75) };
             Controls.Add(new Label { Text = Properties.Resources.AboutTitle, Font = new Font(Font, FontStyle.Bold), Location = new Point(12, 12), AutoSize = true });
