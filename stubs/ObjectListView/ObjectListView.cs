@@ -30,9 +30,26 @@ namespace BrightIdeasSoftware
         public bool ShowCommandMenuOnRightClick { get; set; }
         public bool UseExplorerTheme { get; set; }
 
-        public ObjectListView()
+        bool vetoed;
+
+        protected override void OnItemCheck(ItemCheckEventArgs e)
         {
-            ItemChecked += (s, e) => SetChecked(e.Item.Tag, e.Item.Checked);
+            CheckState wanted = e.NewValue;
+            base.OnItemCheck(e);
+            // Mono's ListViewItem ignores a NewValue that a handler changed; OnItemChecked undoes it.
+            vetoed = e.NewValue != wanted;
+        }
+
+        protected override void OnItemChecked(ItemCheckedEventArgs e)
+        {
+            if (vetoed)
+            {
+                vetoed = false;
+                e.Item.Checked = !e.Item.Checked;
+                return;
+            }
+            SetChecked(e.Item.Tag, e.Item.Checked);
+            base.OnItemChecked(e);
         }
 
         public IEnumerable Objects => Items.Cast<ListViewItem>().Select(i => i.Tag).ToList();

@@ -212,6 +212,8 @@ namespace fSonarConfig
             this.lvInterfaces.UseExplorerTheme = true;
             this.lvInterfaces.View = System.Windows.Forms.View.Details;
             this.lvInterfaces.DoubleClick += new System.EventHandler(this.lvInterfaces_DoubleClick);
+            this.lvInterfaces.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.lvInterfaces_ItemCheck);
+            this.lvInterfaces.MouseDown += new System.Windows.Forms.MouseEventHandler(this.lvInterfaces_MouseDown);
             // 
             // colIndex
             // 

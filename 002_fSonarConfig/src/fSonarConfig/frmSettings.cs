@@ -125,19 +125,19 @@ namespace fSonarConfig
                     string PhysicalAddress = string.Empty;
                     foreach (PcapAddress addr in di.Interface.Addresses)
                     {
-                        // Raw address-family numbers: 2 for IPv4, 23 for IPv6, and 0 for the
-                        // hardware address entry.
+                        // Raw address-family number 2 for IPv4; IPv6 and the hardware address
+                        // entry are told by their kind, as their numbers differ between systems.
                         if (addr.Addr.sa_family == 2 /*AF_INET*/)
                             IPv4 = addr.Addr.ToString();
-                        if (addr.Addr.sa_family == 23 /*AF_INET6*/)
+                        if (addr.Addr.ipAddress?.AddressFamily == AddressFamily.InterNetworkV6)
                             IPv6 = addr.Addr.ToString();
-                        if (addr.Addr.sa_family == 0)
+                        if (addr.Addr.type == Sockaddr.AddressTypes.HARDWARE)
                             PhysicalAddress = addr.Addr.hardwareAddress.ToString();
                     }
                     var item = new InterfaceProfile()
                     {
                         Index = DeviceIndex,
-                        Name = di.Description,
+                        Name = di.Description ?? di.Name,
                         PhysicalAddress = PhysicalAddress,
                         IPv4 = IPv4,
                         IPv6 = IPv6,
