@@ -63,6 +63,10 @@ static class ServiceHost
         SetStatus(ServiceControllerStatus.Running);
         while (true)
         {
+            // No thread may sit blocked in Accept: when the service ends the process itself
+            // (Environment.Exit), Mono's shutdown then stalls on the socket's lock for 40 s.
+            while (!listener.Pending())
+                System.Threading.Thread.Sleep(50);
             using (var client = listener.AcceptTcpClient())
             using (var stream = client.GetStream())
             {

@@ -39,12 +39,19 @@ namespace ServiceControlStandIn
         /// <summary>Sends one control request to the service's host and returns its answer.</summary>
         internal static string Send(int port, string request)
         {
-            using (var client = new TcpClient("127.0.0.1", port))
-            using (var stream = client.GetStream())
+            try
             {
-                var writer = new StreamWriter(stream) { AutoFlush = true };
-                writer.WriteLine(request);
-                return new StreamReader(stream).ReadLine() ?? "ok";
+                using (var client = new TcpClient("127.0.0.1", port))
+                using (var stream = client.GetStream())
+                {
+                    var writer = new StreamWriter(stream) { AutoFlush = true };
+                    writer.WriteLine(request);
+                    return new StreamReader(stream).ReadLine() ?? "ok";
+                }
+            }
+            catch (System.Exception e) when (e is IOException || e is SocketException)
+            {
+                return "The service ended before it answered.";
             }
         }
     }
