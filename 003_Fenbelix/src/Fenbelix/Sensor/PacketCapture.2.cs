@@ -71,6 +71,7 @@ namespace Fenbelix.Sensor
             FlowCacheOptions flowcache = settings.FlowCache;
             AggregationSchemeOptions aggregationscheme = settings.AggregationScheme;
             FlowExportOptions flowExport = settings.FlowExport;
+            flowExport.DetectNextHop = settings.DetectNextHopAddress;
 
             exporter = new FlowExporter(ActiveDeviceSettings, flowcache, aggregationscheme, flowExport, udpsender);
 

@@ -9,6 +9,8 @@ namespace Fenbelix.Sensor.Export
     {
         public V9Template DefaultTemplate { get; set; }
         public FlowExportFormat ExportEngine { get; set; }
+        // Handed on from Settings.DetectNextHopAddress; not kept in the settings XML.
+        [System.Xml.Serialization.XmlIgnore] public bool DetectNextHop;
 
         public FlowExportOptions()
         {
@@ -35,7 +37,7 @@ namespace Fenbelix.Sensor.Export
         {
             switch (ExportOptions.ExportEngine)
             {
-                case FlowExportFormat.NetFlowV5:    return new v5FlowSender(udpsender);
+                case FlowExportFormat.NetFlowV5:    return new v5FlowSender(udpsender) { DetectNextHop = ExportOptions.DetectNextHop };
                 case FlowExportFormat.NetFlowV9:
                 case FlowExportFormat.IPFIX:        return new v10FlowSender(udpsender, ExportOptions.DefaultTemplate);
                 default: throw new NotSupportedException(String.Format("This version of NetFlow data are not supported. Version: {0}", ExportOptions.ExportEngine));
@@ -53,6 +55,7 @@ namespace Fenbelix.Sensor.Export
         public readonly UInt32 MaxFlowsCount = 30;
         private V5Netflow flowGenerator = new V5Netflow(5, unchecked((UInt32)Environment.TickCount), 1, 1);
         
+        public bool DetectNextHop;
         public v5FlowSender(UDPSender udpsender) : base(udpsender) { }
 
         public override void SendFlows(List<FlowCacheEntry> flows)
@@ -98,7 +101,7 @@ namespace Fenbelix.Sensor.Export
 
         private void SendToCollector(List<V5Entry> packets)
         {
-            UInt16 size = flowGenerator.createPacket(packets);
+            UInt16 size = flowGenerator.createPacket(packets, DetectNextHop);
             udpsender.Send(flowGenerator.packet, size);
         }
     }

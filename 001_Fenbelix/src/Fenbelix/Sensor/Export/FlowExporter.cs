@@ -43,7 +43,7 @@ namespace Fenbelix.Sensor.Export
 
       exportOptions = exportOpts;
       // A scheme that aggregates writes its records by its own template; otherwise the default one.
-      sender = FlowExportSender.GetExporter(new FlowExportOptions { ExportEngine = exportOptions.ExportEngine,
+      sender = FlowExportSender.GetExporter(new FlowExportOptions { ExportEngine = exportOptions.ExportEngine, DetectNextHop = exportOptions.DetectNextHop,
         DefaultTemplate = aggregationScheme.FlowSetTemplate ?? exportOptions.DefaultTemplate }, udpsender);
 
     }
