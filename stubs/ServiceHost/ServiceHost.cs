@@ -16,6 +16,9 @@ static class ServiceHost
     static string name;
     static TcpListener listener;
 
+    [System.Runtime.InteropServices.DllImport("libc")]
+    static extern uint alarm(uint seconds);
+
     static int Main(string[] args)
     {
         if (args.Length == 3 && args[0] == "run")
@@ -34,6 +37,9 @@ static class ServiceHost
     static int Run(string serviceName, string imagePath)
     {
         name = serviceName;
+        // Mono's shutdown can stall 40 s when a timer fires during Environment.Exit (the finalizer
+        // waits on the timer scheduler's lock): a process that is exiting ends within a second.
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => alarm(1);
         listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         SetStatus(ServiceControllerStatus.StartPending);
@@ -63,10 +69,6 @@ static class ServiceHost
         SetStatus(ServiceControllerStatus.Running);
         while (true)
         {
-            // No thread may sit blocked in Accept: when the service ends the process itself
-            // (Environment.Exit), Mono's shutdown then stalls on the socket's lock for 40 s.
-            while (!listener.Pending())
-                System.Threading.Thread.Sleep(50);
             using (var client = listener.AcceptTcpClient())
             using (var stream = client.GetStream())
             {

@@ -1,0 +1,91 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.ServiceProcess;
+using Xunit;
+
+// svccontrol.exe's verbs run as a user runs them (mono bin/svccontrol.exe VERB ...), against the
+// Service Control Manager stand-in, with the registry store in a temporary folder.
+public class SvcControlTests : IDisposable
+{
+    static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+    readonly string name = "sctest" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    string Log => Path.Combine(Path.GetTempPath(), name + ".txt");
+
+    // Mono reads MONO_REGISTRY_PATH once a process, so all tests share one store.
+    static SvcControlTests() =>
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "sctest-" + Guid.NewGuid().ToString("N")));
+
+    public SvcControlTests() => Environment.SetEnvironmentVariable("SCTEST_LOG", Log);
+
+    public void Dispose()
+    {
+        Svc("stop", name);
+        File.Delete(Log);
+    }
+
+    static string Svc(params string[] args)
+    {
+        var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "svccontrol.exe") + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+            { UseShellExecute = false, RedirectStandardOutput = true };
+        using (var p = Process.Start(start))
+        {
+            string output = p.StandardOutput.ReadToEnd();
+            Assert.True(p.WaitForExit(20000));
+            return output;
+        }
+    }
+
+    string Calls => File.Exists(Log) ? File.ReadAllText(Log) : "";
+
+    [Fact]
+    public void InstallStartStopUninstall()
+    {
+        Svc("install", name, "Test service", Path.Combine(Bin, "ServiceControl.TestService.exe"));
+        Assert.Equal(Path.Combine(Bin, "ServiceControl.TestService.exe"), ServiceInstallerApi.GetServiceExecutable(name));
+        Assert.Equal("LocalSystem", ServiceInstallerApi.GetServiceUsername(name));
+        Assert.Equal(ServiceControllerStatus.Stopped, ServiceInstallerApi.ServiceStatus(name));
+
+        Svc("start", name);
+        Assert.Equal(ServiceControllerStatus.Running, ServiceInstallerApi.ServiceStatus(name));
+        Assert.True(ServiceInstallerApi.ServiceSendSignal(name, 129));
+        Assert.False(ServiceInstallerApi.ServiceSendSignal(name, 12));
+
+        Svc("stop", name);
+        Assert.Equal(ServiceControllerStatus.Stopped, ServiceInstallerApi.ServiceStatus(name));
+        Assert.Equal("start\ncommand 129\nstop\n", Calls);
+
+        Svc("uninstall", name);
+        Assert.False(ServiceInstallerApi.IsServiceInstalled(name));
+        Assert.Equal((ServiceControllerStatus)(-1), ServiceInstallerApi.ServiceStatus(name));
+    }
+
+    [Fact]
+    public void ShortInstallPrintsUsageNoVerbIsSilentAndNamesAreUnique()
+    {
+        Assert.Equal("Usage: svccontrol install SERVICENAME SERVICEDESCRIPTION SERVICEPATH\n", Svc("install", name));
+        Assert.Equal("", Svc());
+        Assert.False(ServiceInstallerApi.IsServiceInstalled(name));
+
+        Assert.True(ServiceInstallerApi.InstallService("/first.exe", name, "First", null, null, "fSonar sensor"));
+        Assert.False(ServiceInstallerApi.InstallService("/second.exe", name, "Second", null, null));
+        Assert.Equal("/first.exe", ServiceInstallerApi.GetServiceExecutable(name));
+        Assert.True(ServiceInstallerApi.UnInstallService(name));
+        Assert.False(ServiceInstallerApi.UnInstallService(name));
+    }
+
+    [Fact]
+    public void ServiceThatEndsItselfReadsStopped()
+    {
+        Environment.SetEnvironmentVariable("SCTEST_EXIT", "1");
+        try
+        {
+            Svc("install", name, "Test service", Path.Combine(Bin, "ServiceControl.TestService.exe"));
+            Svc("start", name);
+            Assert.True(ServiceInstallerApi.WaitForStatus(name, ServiceControllerStatus.Stopped));
+            Assert.False(ServiceInstallerApi.StopService(name));
+            Assert.Equal("start\n", Calls);
+        }
+        finally { Environment.SetEnvironmentVariable("SCTEST_EXIT", null); }
+    }
+}
