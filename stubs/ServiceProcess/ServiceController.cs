@@ -78,10 +78,6 @@ namespace System.ServiceProcess
 
         public void Stop() => Control("stop");
 
-        public void Pause() => Control("pause");
-
-        public void Continue() => Control("continue");
-
         public void ExecuteCommand(int command) => Control(command.ToString());
 
         public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
