@@ -100,6 +100,7 @@ public class ServiceInstallerApi
                     {
                         RegistryKey oKey = Registry.LocalMachine.OpenSubKey(@"System\CurrentControlSet\Services\" + svcName, true);
                         oKey.SetValue("Description", svcDescription);
+                        oKey.Close();
                     }
                     return true;                     
                 }
