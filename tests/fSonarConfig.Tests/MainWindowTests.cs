@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.ServiceProcess;
@@ -111,5 +112,52 @@ public class MainWindowTests
                 File.Delete(exe);
             }
         }
+    }
+
+    // fSonarConfig.exe VERB in its own process; it must end by itself (no window).
+    static void RunConfig(string verb)
+    {
+        using (var p = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fSonarConfig.exe") + "\" " + verb) { UseShellExecute = false }))
+        {
+            bool exited = p.WaitForExit(30000);
+            if (!exited) p.Kill();
+            Assert.True(exited);
+        }
+    }
+
+    [Fact]
+    public void InstallAndUninstallArgumentsAddAndRemoveTheSensorService()
+    {
+        try
+        {
+            RunConfig("install");
+            using (var key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\fSonar"))
+            {
+                Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "nfSonar.exe"), key.GetValue("ImagePath"));
+                Assert.Equal("fSonar sensor", key.GetValue("Description"));
+            }
+            RunConfig("uninstall");
+            Assert.False(ServiceInstallerApi.IsServiceInstalled("fSonar"));
+        }
+        finally { ServiceInstallerApi.UnInstallService("fSonar"); }
+    }
+
+    [Fact]
+    public void MainWindowComesBackWhereItWasClosed()
+    {
+        var bounds = new Rectangle(123, 145, 654, 432);
+        try
+        {
+            var f = (Form)Activator.CreateInstance(Main);
+            f.Show();
+            f.Bounds = bounds;
+            f.Close();
+            using (f = (Form)Activator.CreateInstance(Main))
+            {
+                f.Show();
+                Assert.Equal(bounds, f.Bounds);
+            }
+        }
+        finally { Registry.CurrentUser.DeleteSubKey(@"SOFTWARE\QuataRo\fSonar", false); }
     }
 }

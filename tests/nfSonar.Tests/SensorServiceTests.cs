@@ -6,6 +6,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using Fenbelix.Sensor;
+using Fenbelix.Sensor.Properties;
+using Microsoft.Win32;
+using QuataRo.Licensing;
 using RoutingTable;
 using Xunit;
 
@@ -142,5 +145,12 @@ public class SensorServiceTests
             Assert.NotEmpty(records);
             Assert.All(records, r => Assert.Equal(hop, r[2]));
         }
+    }
+
+    [Fact]
+    public void SensorLicenceDoesNotLoadWithoutALicenceFile()
+    {
+        var licence = new ApplicationLicense(ApplicationLicense.DecodeString(Resources.alert));
+        Assert.False(licence.Load("fSonar", Registry.LocalMachine));
     }
 }
