@@ -440,11 +440,11 @@ namespace fSonarConfig
 
         /// <summary>
         /// Handles the Click event of the tsbInstallUninstall control: installs while the Tag is
-        /// "1" (not installed), removes otherwise.
+        /// "1" (not installed, the status label is then the install link), removes otherwise.
         /// </summary>
         private void tsbInstallUninstall_Click(object sender, EventArgs e)
         {
-            if ((string)tsbInstallUninstall.Tag == "1") ServiceInstallerApi.InstallService(svcPath, svcName, svcName, null, null, "fSonar sensor");
+            if ((string)tsbInstallUninstall.Tag == "1") tslStatus_Click(tslStatus, e);
             else ServiceInstallerApi.UnInstallService(svcName);
         }
 
