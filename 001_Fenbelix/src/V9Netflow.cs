@@ -70,6 +70,10 @@ public class V9Netflow : Netflow
         dataHeader.flowsetType = FlowBuilderHelpers.reverseByteOrder(template.TemplateId);
         dataHeader.flowsetLength = FlowBuilderHelpers.reverseByteOrder((ushort)dataLength);
         int end = offset + dataLength;
+        // Records that would not fit the buffer are not written; the size tells the sender to
+        // drop the packet.
+        if (end > packet.Length)
+            return (UInt16)end;
         offset = Write(dataHeader, offset);
 
         foreach (FlowCacheEntry flow in flows)

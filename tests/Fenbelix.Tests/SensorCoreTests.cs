@@ -136,6 +136,22 @@ public class SensorCoreTests
     }
 
     [Fact]
+    public void V9TemplateWithEveryElementSendsAFullBatchWithoutThrowing()
+    {
+        // Every element the template editor offers: 13 flows a packet, more than the buffer holds.
+        var template = new V9Template();
+        template.AddFieldsRange(V9Netflow.Fields.Keys.ToList());
+        var flows = Enumerable.Range(0, (Netflow.MAX_PACKET_SIZE - 100) / template.PduSize)
+            .Select(i => new FlowCacheEntry(Frame("10.0.0.1", "127.0.0.1", 4000, (ushort)(100 + i), false, 2), new PosixTimeval(), "020000000001")).ToList();
+        using (var collector = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+        {
+            var sender = new UDPSender(0, (ushort)((IPEndPoint)collector.Client.LocalEndPoint).Port, "127.0.0.1");
+            new v10FlowSender(sender, template).SendFlows(flows);
+            sender.Close();
+        }
+    }
+
+    [Fact]
     public void FlowCacheExpiresOnFinRstAgeAndOverflow()
     {
         var options = new FlowCacheOptions { CacheSize = 5, InactiveTimeLimit = 15, ActiveTimeLimit = 60 };

@@ -5,7 +5,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Fenbelix.Sensor;
+using Fenbelix.Sensor.Export;
 using Fenbelix.Sensor.Properties;
 using Microsoft.Win32;
 using QuataRo.Licensing;
@@ -20,6 +23,7 @@ public class SensorServiceTests
     {
         public Service(string profile) : base(profile) { }
         public void Command(int command) { OnCustomCommand(command); }
+        public void StopNow() { OnStop(); }
         public object this[string field]
         {
             get { return typeof(SensorService).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this); }
@@ -66,9 +70,9 @@ public class SensorServiceTests
 
     static uint U16(byte[] b, int o) { return (uint)(b[o] << 8 | b[o + 1]); }
 
-    // The v5 records for dport that reach the collector within the time given:
-    // source, destination, next hop (as the network bytes), protocol, packets.
-    static List<uint[]> Records(UdpClient collector, int dport, double seconds)
+    // The v5 records for the ports given that reach the collector within the time given:
+    // source, destination, next hop (as the network bytes), protocol, packets, port.
+    static List<uint[]> Records(UdpClient collector, double seconds, params int[] dports)
     {
         var found = new List<uint[]>();
         IPEndPoint from = null;
@@ -78,8 +82,8 @@ public class SensorServiceTests
             try { d = collector.Receive(ref from); } catch (SocketException) { continue; }
             Assert.Equal(5u, U16(d, 0));
             for (int o = 24; o + 48 <= d.Length; o += 48)
-                if (U16(d, o + 34) == dport)
-                    found.Add(new[] { BitConverter.ToUInt32(d, o), BitConverter.ToUInt32(d, o + 4), BitConverter.ToUInt32(d, o + 8), d[o + 38], U16(d, o + 16) << 16 | U16(d, o + 18) });
+                if (Array.IndexOf(dports, (int)U16(d, o + 34)) >= 0)
+                    found.Add(new[] { BitConverter.ToUInt32(d, o), BitConverter.ToUInt32(d, o + 4), BitConverter.ToUInt32(d, o + 8), d[o + 38], U16(d, o + 16) << 16 | U16(d, o + 18), U16(d, o + 34) });
         }
         return found;
     }
@@ -91,12 +95,49 @@ public class SensorServiceTests
         {
             var devices = Start(Profile(collector));
             List<uint[]> records;
-            try { records = Records(collector, Send(), 4); }
+            try { records = Records(collector, 4, Send()); }
             finally { devices.StopCapture(); }
             Assert.NotEmpty(records);
             Assert.All(records, r => Assert.Equal(new uint[] { Loopback, Loopback, 17 }, new[] { r[0], r[1], r[3] }));
             Assert.Equal(3u, (uint)records.Sum(r => r[4]));
-            Assert.Empty(Records(collector, Send(), 3));
+            Assert.Empty(Records(collector, 3, Send()));
+        }
+    }
+
+    [Fact]
+    public void TheProfilesInterfaceFilterLimitsTheCapture()
+    {
+        using (var collector = Collector())
+        {
+            var settings = Profile(collector);
+            settings.Interfaces["lo"].CaptureFilter = "udp dst port " + (port + 1);
+            var devices = Start(settings);
+            List<uint[]> records;
+            int kept = Send(), dropped = Send();
+            try { records = Records(collector, 4, kept, dropped); }
+            finally { devices.StopCapture(); }
+            Assert.NotEmpty(records);
+            Assert.All(records, r => Assert.Equal((uint)kept, r[5]));
+        }
+    }
+
+    [Fact]
+    public void StopWhileTheCaptureTaskRetries()
+    {
+        using (var collector = Collector())
+        {
+            // NetFlow v9 with an empty template: the capture fails to start and the task waits
+            // to try again.
+            var settings = Profile(collector);
+            settings.FlowExport.ExportEngine = FlowExportFormat.NetFlowV9;
+            var service = new Service("nfsonar-tests");
+            var cts = new CancellationTokenSource();
+            service["_cts"] = cts;
+            service["_task"] = CaptureDevicesManager.Initilize(null, settings, cts.Token, d => service["devcap"] = d);
+            Thread.Sleep(500);
+            Assert.False(((Task)service["_task"]).IsCompleted);
+            service.StopNow();
+            Assert.True(cts.IsCancellationRequested);
         }
     }
 
@@ -120,8 +161,8 @@ public class SensorServiceTests
             {
                 Assert.NotSame(running, reloaded);
                 int dport = Send();
-                Assert.NotEmpty(Records(after, dport, 4));
-                Assert.Empty(Records(before, dport, 0.5));
+                Assert.NotEmpty(Records(after, 4, dport));
+                Assert.Empty(Records(before, 0.5, dport));
             }
             finally
             {
@@ -138,7 +179,7 @@ public class SensorServiceTests
         {
             var devices = Start(Profile(collector, true));
             List<uint[]> records;
-            try { records = Records(collector, Send(), 4); }
+            try { records = Records(collector, 4, Send()); }
             finally { devices.StopCapture(); }
             uint hop = RouteTableApi.GetBestRoute("127.0.0.1").dwForwardNextHop;
             Assert.NotEqual(0u, hop);

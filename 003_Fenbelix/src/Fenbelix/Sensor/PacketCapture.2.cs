@@ -96,14 +96,14 @@ namespace Fenbelix.Sensor
                 thrPacketProcessor.Start();
                 //Register our device handler function to handle each captured packet
                 ActiveDevice.OnPacketArrival += new PacketArrivalEventHandler(NewPacketArrival);
+                //Open device
+                ActiveDevice.Open(SharpPcap.DeviceModes.Promiscuous);
                 if (!string.IsNullOrEmpty(ActiveDeviceSettings.CaptureFilter))
                 {
-                    // The filter is assigned before Open, and an empty or null filter leaves the
+                    // The filter needs the open device, and an empty or null filter leaves the
                     // device capturing everything.
                     ActiveDevice.Filter = ActiveDeviceSettings.CaptureFilter;
                 }
-                //Open device
-                ActiveDevice.Open(SharpPcap.DeviceModes.Promiscuous);
                 //Start capture
                 ActiveDevice.StartCapture();
 

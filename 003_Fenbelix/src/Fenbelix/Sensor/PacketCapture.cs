@@ -117,6 +117,23 @@ namespace Fenbelix.Sensor
             settings = CaptureSettings;
         }
 
+        /// <summary>
+        /// The device's own physical address and index, with the capture filter and directions
+        /// that the profile holds for it, if any.
+        /// </summary>
+        private InterfaceSettings DeviceSettings(LibPcapLiveDevice netInterface, int index)
+        {
+            var deviceSettings = new InterfaceSettings(netInterface, index);
+            InterfaceSettings profiled;
+            if (settings.Interfaces.TryGetValue(netInterface.Name, out profiled))
+            {
+                deviceSettings.CaptureFilter = profiled.CaptureFilter;
+                deviceSettings.CaptureIncoming = profiled.CaptureIncoming;
+                deviceSettings.CaptureOutgoing = profiled.CaptureOutgoing;
+            }
+            return deviceSettings;
+        }
+
         private bool InterfacesFromProfile()
         {
             var cdlist = LibPcapLiveDeviceList.Instance;
@@ -128,7 +145,7 @@ namespace Fenbelix.Sensor
                     ActiveDevices.Add(netInterface);
                     // The interface index is the device's position in the pcap device list, the
                     // same index used in the console menu.
-                    CaptureEngines.Add(new PacketCapture(settings, netInterface, new InterfaceSettings(netInterface, cdlist.IndexOf(netInterface))));
+                    CaptureEngines.Add(new PacketCapture(settings, netInterface, DeviceSettings(netInterface, cdlist.IndexOf(netInterface))));
                 }
             }
             else
@@ -140,7 +157,7 @@ namespace Fenbelix.Sensor
                     if (settings.Interfaces.ContainsKey(netInterface.Name))
                     {
                         ActiveDevices.Add(netInterface);
-                        CaptureEngines.Add(new PacketCapture(settings, netInterface, new InterfaceSettings(netInterface, cdlist.IndexOf(netInterface))));
+                        CaptureEngines.Add(new PacketCapture(settings, netInterface, DeviceSettings(netInterface, cdlist.IndexOf(netInterface))));
                     }
                 }
             }

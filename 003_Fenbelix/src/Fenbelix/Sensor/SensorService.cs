@@ -98,7 +98,9 @@ namespace Fenbelix.Sensor
             // started is stopped through the devices above.
             _cts.Cancel();
 
-            if (_task != null)
+            // A task still in the retry loop cannot be disposed; it ends once the token is
+            // cancelled.
+            if (_task != null && _task.IsCompleted)
             {
                 _task.Dispose();
             }            
