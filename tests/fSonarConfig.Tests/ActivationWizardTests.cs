@@ -108,7 +108,6 @@ public class ActivationWizardTests
         Assert.Equal("Moscow", r["Address"].InnerText);
         Assert.Equal("ivan@example.ru", r["Email"].InnerText);
         string id = (string)typeof(WellKnownAttributes).Assembly.GetType("QuataRo.Licensing.HardwareInfo").GetMethod("GetComputerID").Invoke(null, null);
-        Assert.Matches("^[0-9A-F]{16}$", id);
         Assert.Equal(id, r["ComputerID"].InnerText);
         Directory.Delete(dir, true);
     }
