@@ -32,8 +32,9 @@ public class V5Netflow : Netflow
 
         TimeSpan ts = now.Subtract(UNIX_START_DATETIME);
 
-        // Both fields receive whole seconds, so the nanosecond field holds the seconds value too.
-        v5header.unix_nsecs = v5header.unix_secs = FlowBuilderHelpers.reverseByteOrder((uint)ts.TotalSeconds);
+        // Whole seconds, and the nanoseconds past them.
+        v5header.unix_secs = FlowBuilderHelpers.reverseByteOrder((uint)ts.TotalSeconds);
+        v5header.unix_nsecs = FlowBuilderHelpers.reverseByteOrder((uint)(ts.Ticks % TimeSpan.TicksPerSecond * 100));
         // The flows' times are milliseconds on this clock.
         v5header.sysUptime = FlowBuilderHelpers.reverseByteOrder((uint)Environment.TickCount);
 

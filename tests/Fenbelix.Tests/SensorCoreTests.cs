@@ -10,6 +10,7 @@ using Fenbelix.Sensor.Aggregation;
 using Fenbelix.Sensor.Common;
 using Fenbelix.Sensor.Export;
 using PacketDotNet;
+using RoutingTable;
 using SharpPcap;
 using Xunit;
 
@@ -78,6 +79,8 @@ public class SensorCoreTests
         Assert.Equal(new[] { 1, 30 }, datagrams.Select(d => (int)U16(d, 2)).OrderBy(c => c));
         Assert.All(datagrams, d => Assert.Equal(5, U16(d, 0)));
         Assert.All(datagrams, d => Assert.Equal(24 + 48 * U16(d, 2), d.Length));
+        // unix_nsecs holds the nanoseconds past unix_secs.
+        Assert.All(datagrams, d => Assert.InRange(U32(d, 12), 0u, 999999999u));
 
         byte[] r = datagrams.SelectMany(d => Enumerable.Range(0, U16(d, 2)).Select(i => d.Skip(24 + 48 * i).Take(48).ToArray()))
             .Single(rec => rec[38] == 6);
@@ -149,6 +152,25 @@ public class SensorCoreTests
             new v10FlowSender(sender, template).SendFlows(flows);
             sender.Close();
         }
+    }
+
+    [Fact]
+    public void RouteLookupsTakeTheLongestPrefixOfTheirFamilyAndMissWithNull()
+    {
+        Func<string, uint> ip = a => BitConverter.ToUInt32(IPAddress.Parse(a).GetAddressBytes(), 0);
+        Func<string, string, Route> v4 = (dest, mask) => new Route { RouteAddresses = new IPv4RouteAddresses { ForwardDestinationIP = ip(dest), ForwardDestinationSubnetMask = ip(mask) } };
+        Route wide = v4("10.0.0.0", "255.255.255.0"), narrow = v4("10.0.0.128", "255.255.255.128");
+        var table = new RouteTable();
+        table.Add(new Route { IPProtocolFamily = ProtocolFamily.InterNetworkV6, RouteAddresses = new IPv6RouteAddresses { ForwardMaskLength = 64 } });
+        table.Add(wide);
+        table.Add(narrow);
+
+        Assert.Equal(25, table.GetRouteForIP(ip("10.0.0.200")).RouteIPv4Addresses.ForwardMaskLength);
+        Assert.Same(wide, table.GetRouteForIP(ip("10.0.0.5")));
+        Assert.Null(table.GetRouteForIP(ip("192.0.2.1")));
+        // An IPv6 address outside ::/64 matches none of the routes, the IPv4 ones included.
+        var miss = table.GetRouteForIP(IPAddress.Parse("2001:db8::1").GetAddressBytes());
+        Assert.DoesNotContain(miss, table.Routes);
     }
 
     [Fact]

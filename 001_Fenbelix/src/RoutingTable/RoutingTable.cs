@@ -40,6 +40,12 @@ namespace RoutingTable
         internal static extern int GetIpForwardTable2([MarshalAs(UnmanagedType.U2)]UInt16 Family, IntPtr Table);
 
         /// <summary>
+        /// Frees a table that GetIpForwardTable2 allocated.
+        /// </summary>
+        [DllImport("IpHlpApi.dll", CallingConvention = CallingConvention.Winapi, ExactSpelling = true)]
+        internal static extern void FreeMibTable(IntPtr Memory);
+
+        /// <summary>
         /// Gets determines the best route for a given IP destination.
         /// </summary>
         /// <param name="dwDestAddr">IP destination address.</param>
@@ -80,19 +86,14 @@ namespace RoutingTable
         public UInt32 PreferredLifetime;
         public UInt32 Metric;
         public UInt32 Protocol;
-        public bool Loopback;
-        public bool AutoconfigureAddress;
-        public bool Publish;
-        public bool Immortal;
+        // The native flags are one-byte BOOLEANs, so the row is 104 bytes as natively and
+        // Increment steps to the next row correctly.
+        [MarshalAs(UnmanagedType.U1)] public bool Loopback;
+        [MarshalAs(UnmanagedType.U1)] public bool AutoconfigureAddress;
+        [MarshalAs(UnmanagedType.U1)] public bool Publish;
+        [MarshalAs(UnmanagedType.U1)] public bool Immortal;
         public UInt32 Age;
         public UInt32 Origin;
-
-        /// <summary>
-        /// Trailing padding keeps the marshaled size equal to the native row size, so Increment
-        /// steps to the next row correctly.
-        /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-        private byte[] padding;
 
         /// <summary>
         /// Gets destination prefix address family.
@@ -254,9 +255,8 @@ namespace RoutingTable
                 //Jump the fist 4 bytes wich is the number of rows
                 addrHandle = addrHandle.Increment(4);
 
-                // Only the low byte of the row count is read, so tables above 255 rows are cut
-                // short.
-                Int32 routeRows = Convert.ToInt32(bTable[0]);
+                // The row count is the table's first 4 bytes.
+                Int32 routeRows = BitConverter.ToInt32(bTable, 0);
 
                 //Loop the neccesary times.
                 for (int i = 0; i < routeRows; i++)
@@ -270,11 +270,11 @@ namespace RoutingTable
                     addrHandle = addrHandle.Increment<MIB_IPFORWARDROW>();
                 }
             }
-            catch
-            { }
-
-            // Freed outside the try so the pin is released even when reading a row throws.
-            h.Free();
+            finally
+            {
+                // The pin is released even when reading a row throws; the error goes to the caller.
+                h.Free();
+            }
 
             RouteTable retTable = new RouteTable();
 
@@ -307,12 +307,13 @@ namespace RoutingTable
         /// </summary>
         public static RouteTable GetRouteTableV6()
         {
+            GCHandle h = new GCHandle();
             try
             {
                 RouteTable table = new RouteTable();
 
                 // "allocate" 30000 bytes
-                GCHandle h = GCHandle.Alloc(new byte[30000], GCHandleType.Pinned);
+                h = GCHandle.Alloc(new byte[30000], GCHandleType.Pinned);
 
                 // get the pointer
                 IntPtr tablePtr = h.AddrOfPinnedObject();
@@ -344,9 +345,7 @@ namespace RoutingTable
                         addresses.ForwardMaskLength = row.DestinationPrefixLength();
                         addresses.NextHopIP = row.GetNextHopIPAddress(ProtocolFamily.InterNetworkV6);
 
-                        // IPv6 routes are tagged InterNetwork here, so IPProtocolFamily does not
-                        // tell the two kinds apart.
-                        entry.IPProtocolFamily = ProtocolFamily.InterNetwork;
+                        entry.IPProtocolFamily = ProtocolFamily.InterNetworkV6;
                         entry.RouteAddresses = addresses;
                         entry.NextHopAS = 0;
                         entry.InterfaceIndex = row.InterfaceIndex;
@@ -366,15 +365,20 @@ namespace RoutingTable
                     }
                 }
 
-                // release the pointer
-                h.Free();
-
+                // release the table
+                NativeMethods.FreeMibTable(tablePtrValue);
 
                 return (table);
             }
             catch (System.Exception)
             {
                 return (null);
+            }
+            finally
+            {
+                // release the pointer
+                if (h.IsAllocated)
+                    h.Free();
             }
         }
 
@@ -391,8 +395,8 @@ namespace RoutingTable
             return (GetBestRoute(BitConverter.ToInt32(dst.GetAddressBytes(), 0)));
         }
         /// <summary>
-        /// The source address is 0 and the return code is ignored, so a failed lookup still returns
-        /// whatever the buffer holds.
+        /// The source address is 0; a failed lookup, such as no route to the destination, returns an
+        /// empty row.
         /// </summary>
         public static MIB_IPFORWARDROW GetBestRoute(Int32 ip)
         {
@@ -401,7 +405,8 @@ namespace RoutingTable
             try
             {
                 ptr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(MIB_IPFORWARDROW)));
-                NativeMethods.GetBestRoute(ip, 0, ptr);
+                if (NativeMethods.GetBestRoute(ip, 0, ptr) != 0)
+                    return new MIB_IPFORWARDROW();
                 return (MIB_IPFORWARDROW)Marshal.PtrToStructure(ptr, typeof(MIB_IPFORWARDROW));
             }
             finally
@@ -472,9 +477,8 @@ namespace RoutingTable
         {
             get
             {
-                // Counts the non-zero hex digits times four, e.g. FFFFFF00 gives 6*4 = 24. This
-                // matches the prefix length only when every nibble of the mask is 0 or F.
-                return ((byte)(this.forwardDestinationSubnetMask.ToString("X").Replace("0", "").Length * 4));
+                // Counts the mask's set bits, e.g. 255.255.255.128 gives 25.
+                return ((byte)Convert.ToString(this.forwardDestinationSubnetMask, 2).Replace("0", "").Length);
             }
         }
 
@@ -635,7 +639,7 @@ namespace RoutingTable
                 IPv6RouteAddresses ipv6 = addresses as IPv6RouteAddresses;
                 if (ipv6 == null)
                 {
-                    ipv6 = new IPv6RouteAddresses();
+                    ipv6 = new IPv6RouteAddresses { ForwardMaskLength = 128 };
                 }
 
                 return (ipv6);
@@ -772,9 +776,8 @@ namespace RoutingTable
 
             foreach (Route route in this.m_routes)
             {
-                // RouteIPv4Addresses is null for IPv6 routes, so this call throws if the table
-                // holds any.
-                if (route.RouteIPv4Addresses.IsRouteValidForIP(ip))
+                // RouteIPv4Addresses is null for IPv6 routes, which are skipped.
+                if (route.RouteIPv4Addresses != null && route.RouteIPv4Addresses.IsRouteValidForIP(ip))
                 {
                     long key = ((long)(32 - route.RouteIPv4Addresses.ForwardMaskLength) << 32) + route.Metric;
                     if (!routes.ContainsKey(key))
@@ -784,7 +787,7 @@ namespace RoutingTable
                 }
             }
 
-            return (routes.Values[0]);
+            return (routes.Count > 0 ? routes.Values[0] : null);
         }
 
         public Route GetRouteForIP(byte[] ip)
@@ -802,7 +805,7 @@ namespace RoutingTable
                 }
             }
 
-            // Unlike the IPv4 lookup, a miss returns a default route instead of throwing.
+            // Unlike the IPv4 lookup, a miss returns a default route instead of null.
             if (routes.Count > 0)
             {
                 return (routes.Values[0]);

@@ -15,8 +15,8 @@ namespace Fenbelix.Sensor
         { }
 
         /// <summary>
-        /// The physical address is taken from the first address whose type is UNKNOWN, and stays
-        /// empty when the device has none.
+        /// The physical address is taken from the first hardware address, and stays empty when the
+        /// device has none.
         /// </summary>
         public InterfaceSettings(ICaptureDevice generaldev, int ifIndex)
         {
@@ -29,7 +29,7 @@ namespace Fenbelix.Sensor
             PhysicalAddress = "";
             foreach (var v in dev.Interface.Addresses)
             {
-                if (v.Addr.type == Sockaddr.AddressTypes.UNKNOWN)
+                if (v.Addr.type == Sockaddr.AddressTypes.HARDWARE)
                 {
                     PhysicalAddress = v.Addr.hardwareAddress.ToString();
                     break;

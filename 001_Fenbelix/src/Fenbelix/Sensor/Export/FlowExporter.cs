@@ -60,7 +60,9 @@ namespace Fenbelix.Sensor.Export
     /// <param name="state"></param>
     private void SendExpiredEntries(object state)
     {
-      Thread.CurrentThread.Name = "Entries to send lookup";
+      // A pool thread keeps the name it was given by an earlier run, and naming it again throws.
+      if (Thread.CurrentThread.Name == null)
+        Thread.CurrentThread.Name = "Entries to send lookup";
 
       List<FlowCacheEntry> entriesToSend = flowCache.GetExpired();
       if (entriesToSend.Count > 0)

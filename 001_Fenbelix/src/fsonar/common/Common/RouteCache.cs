@@ -12,15 +12,14 @@ namespace fsonar.common.Common
 
         public static RoutingTable.RouteTable GetRouteTableV4()
         {
-            // The lock makes the null check and the fetch one step, so concurrent first callers
-            // fetch the table only once.
+            // The lock makes the null check, the fetch and the read one step, so concurrent first
+            // callers fetch the table only once and a reload cannot clear it before it is returned.
             lock (lockObj)
             {
                 if (ipv4Table == null)
                     ipv4Table = RoutingTable.RouteTableApi.GetRouteTable();
+                return ipv4Table;
             }
-
-            return ipv4Table;
         }
 
         public static RoutingTable.RouteTable GetRouteTableV6()
@@ -29,9 +28,8 @@ namespace fsonar.common.Common
             {
                 if (ipv6Table == null)
                     ipv6Table = RoutingTable.RouteTableApi.GetRouteTableV6();
+                return ipv6Table;
             }
-
-            return ipv6Table;
         }
 
 
