@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -24,6 +25,7 @@ public class SensorServiceTests
         public Service(string profile) : base(profile) { }
         public void Command(int command) { OnCustomCommand(command); }
         public void StopNow() { OnStop(); }
+        public void PauseThenContinue() { OnPause(); OnContinue(); }
         public object this[string field]
         {
             get { return typeof(SensorService).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this); }
@@ -111,6 +113,8 @@ public class SensorServiceTests
         {
             var settings = Profile(collector);
             settings.Interfaces["lo"].CaptureFilter = "udp dst port " + (port + 1);
+            // Loopback frames come from lo's own (all-zero) hardware address, so they are outgoing.
+            settings.Interfaces["lo"].CaptureIncoming = false;
             var devices = Start(settings);
             List<uint[]> records;
             int kept = Send(), dropped = Send();
@@ -118,6 +122,29 @@ public class SensorServiceTests
             finally { devices.StopCapture(); }
             Assert.NotEmpty(records);
             Assert.All(records, r => Assert.Equal((uint)kept, r[5]));
+        }
+    }
+
+    [Fact]
+    public void PauseAndContinueCaptureAndReportStatisticsOnce()
+    {
+        using (var collector = Collector())
+        {
+            var settings = Profile(collector);
+            settings.ShowDroppedPackets = true;
+            var service = new Service("nfsonar-tests");
+            var devices = Start(settings);
+            service["devcap"] = devices;
+            var console = new StringWriter();
+            TextWriter stdout = Console.Out;
+            Console.SetOut(console);
+            service.PauseThenContinue();
+            List<uint[]> records;
+            // The statistics timer ticks once in the 7 s after continue.
+            try { records = Records(collector, 7, Send()); }
+            finally { devices.StopCapture(); Console.SetOut(stdout); }
+            Assert.Equal(3u, (uint)records.Sum(r => r[4]));
+            Assert.Single(console.ToString().Split('\n'), line => line.Contains("***Statistics"));
         }
     }
 
@@ -141,6 +168,13 @@ public class SensorServiceTests
         }
     }
 
+    // The sensor's newest event log entry.
+    static EventLogEntry LastEntry()
+    {
+        var entries = new EventLog("nfSonar").Entries;
+        return entries[entries.Count - 1];
+    }
+
     [Fact]
     public void ReloadCommandRereadsTheProfileAndLeavesOneCapture()
     {
@@ -152,6 +186,9 @@ public class SensorServiceTests
             var service = new Service(profile);
             Profile(before).ToFile(file);
             service["_settings"] = Settings.ReadSettings(profile);
+            // With no capture running the reload fails, and is not reported as done.
+            service.Command(129);
+            Assert.Equal("Error", LastEntry().EntryType.ToString());
             var running = Start((Settings)service["_settings"]);
             service["devcap"] = running;
             Profile(after).ToFile(file);
@@ -159,6 +196,7 @@ public class SensorServiceTests
             var reloaded = (CaptureDevices)service["devcap"];
             try
             {
+                Assert.Equal("Settings refreshed.", LastEntry().Message);
                 Assert.NotSame(running, reloaded);
                 int dport = Send();
                 Assert.NotEmpty(Records(after, 4, dport));

@@ -107,8 +107,8 @@ namespace Fenbelix.Sensor
                 //Start capture
                 ActiveDevice.StartCapture();
 
-                // The statistics timer is only wired up when configured; the Elapsed handler is
-                // added on each start, so repeated starts add it again.
+                // The statistics timer is only wired up when configured; StopCapture takes the
+                // Elapsed handler off again, as closing the device does the packet handler.
                 if (settings.ShowDroppedPackets)
                 {
                     statTimer.Elapsed += new ElapsedEventHandler(tmrDroppedPacketsStatistics);
@@ -125,6 +125,7 @@ namespace Fenbelix.Sensor
             ActiveDevice.Close();
 
             statTimer.Stop();
+            statTimer.Elapsed -= tmrDroppedPacketsStatistics;
 
             // The poller is stopped after the device closes, so no new packets arrive while it
             // drains its last batch; Join waits until the current batch is finished.
@@ -285,12 +286,14 @@ namespace Fenbelix.Sensor
         }
 
         /// <summary>
-        /// Only the timer is released here; the device and the poller are left to StopCapture.
+        /// Only the timer and the network change handler are released here; the device and the
+        /// poller are left to StopCapture.
         /// </summary>
         public void Dispose()
         {
             try
             {
+                NetworkChange.NetworkAddressChanged -= NetworkChange_NetworkAddressChanged;
                 statTimer.Dispose();
             }
             catch (System.Exception ex)

@@ -127,13 +127,12 @@ namespace Fenbelix.Sensor
                     devcap = new CaptureDevices(_settings);
                     devcap.ChooseInterfaces();
                     devcap.StartCapture();
+                    LogWriter.WriteEvent("Settings refreshed.", EventLogEntryType.Information);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    LogWriter.WriteEvent(ex.Message, EventLogEntryType.Error);
                 }
-                // This message is logged even when the reload throws and the exception is
-                // swallowed.
-                LogWriter.WriteEvent("Settings refreshed.", EventLogEntryType.Information);
             }
             base.OnCustomCommand(command);
         }
