@@ -63,6 +63,8 @@ namespace BrightIdeasSoftware
             Items.Add(item);
         }
 
+        public void ClearObjects() => Items.Clear();
+
         public void RefreshObject(object model)
         {
             foreach (ListViewItem item in Items)

@@ -24,6 +24,7 @@ namespace fSonarConfig
                 Microsoft.Win32.RegistryKey k = 
                     Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\QuataRo\fSonar\Culture",false);
                 string cultureName = k.GetValue(string.Empty, "ru", Microsoft.Win32.RegistryValueOptions.None).ToString();
+                k.Close();
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(cultureName);
             }
             catch { }

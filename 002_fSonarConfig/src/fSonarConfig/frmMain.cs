@@ -105,8 +105,7 @@ namespace fSonarConfig
             // The handler is called once right away, so the toolbar shows the real service state
             // before the first 500 ms tick.
             tmrRefreshStatus_Tick(null, new EventArgs());
-            // The history is loaded after the timer is started. An exception from the event-source
-            // setup would end Load after the polling had already begun.
+            // The history is loaded after the timer is started.
             ShowEventLog();
         }
 
@@ -279,12 +278,18 @@ namespace fSonarConfig
             // Events log creation
             var source = Properties.Resources.eventsource;
 
-            // Creating an event source needs administrative rights. This runs outside the try
-            // block, so a failure here is not caught inside this method. The log name is the same
-            // as the source name.
-            if (!EventLog.SourceExists(source))
+            // Creating an event source needs administrative rights. Without them the failure is
+            // passed over, and the log that the sensor created is still read. The log name is the
+            // same as the source name.
+            try
             {
-                EventLog.CreateEventSource(source, source);
+                if (!EventLog.SourceExists(source))
+                {
+                    EventLog.CreateEventSource(source, source);
+                }
+            }
+            catch
+            {
             }
 
             var eventLog = new System.Diagnostics.EventLog(source);
@@ -342,11 +347,18 @@ namespace fSonarConfig
             }
             catch
             {
-                // Entry id 1 with Information type goes to the source registered above.
-                EventLog.WriteEntry(
-                    source,
-                    "fSonar created Windows event log successfully.",
-                    EventLogEntryType.Information, 1);
+                // Entry id 1 with Information type goes to the source registered above; without the
+                // rights to register it, nothing is written.
+                try
+                {
+                    EventLog.WriteEntry(
+                        source,
+                        "fSonar created Windows event log successfully.",
+                        EventLogEntryType.Information, 1);
+                }
+                catch
+                {
+                }
             }
             // The handler is attached after notifications are enabled. Nothing detaches it, and
             // the EventLog is never disposed, so each call to ShowEventLog adds another watcher.

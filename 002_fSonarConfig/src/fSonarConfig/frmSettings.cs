@@ -68,7 +68,7 @@ namespace fSonarConfig
             // Interface properties are only offered in LibPcap mode; here the menu item is
             // disabled.
             this.tsmInterfaceProperties.Enabled = false;
-            lvInterfaces.Items.Clear();
+            lvInterfaces.ClearObjects();
             int DeviceIndex = 0;
             foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
             {
@@ -112,10 +112,10 @@ namespace fSonarConfig
         {
             this.tsmInterfaceProperties.Enabled = true;
 
-            LibPcapLiveDeviceList interfaceList = LibPcapLiveDeviceList.Instance;
             try
             {
-                lvInterfaces.Items.Clear();
+                LibPcapLiveDeviceList interfaceList = LibPcapLiveDeviceList.Instance;
+                lvInterfaces.ClearObjects();
                 int DeviceIndex = 0;
                 foreach (LibPcapLiveDevice di in interfaceList)
                 {
@@ -320,12 +320,14 @@ namespace fSonarConfig
            // Only the Default scheme has an editable V9 template.
            btEditV9Template.Enabled = scheme == Fenbelix.Sensor.Aggregation.AggregationSchemeType.Default; 
 
-           // Also writes lbInfo, which SetInfo overwrites whenever the export type changes.
+           // Also writes lbInfo while NetFlow v9, whose panel holds the scheme, is chosen; SetInfo
+           // writes it whenever the export type changes.
            string description = SchemeDescriptions.GetSchemeDescription(scheme);
 
            this.toolTipShemeInfo.SetToolTip(this.picInfo, description);
 
-           this.lbInfo.Text = description;
+           if (this.cbExportType.SelectedIndex == 1)
+               this.lbInfo.Text = description;
         }
 
         private void SetInfo()
