@@ -80,16 +80,15 @@ public class ServiceInstallerApi
         {
             schSCManager = OpenSCManager(null, null,SC_MANAGER_CREATE_SERVICE);
 
-            // ToInt32 on a 64-bit handle throws OverflowException when the value does not fit in
-            // 32 bits. Only null versus non-null is tested here.
-            if (schSCManager.ToInt32() != 0)
+            // Only null versus non-null is tested here.
+            if (schSCManager != IntPtr.Zero)
             {
                 schService = CreateService(schSCManager, svcName, svcDispName, SERVICE_ALL_ACCESS,
                                            SERVICE_WIN32_OWN_PROCESS, 
                                            SERVICE_AUTO_START,
                                            SERVICE_ERROR_NORMAL, svcPath, null, 0, null, svcUserName, svcUserPassword);
                                            
-                if ( schService.ToInt32()  == 0)
+                if (schService == IntPtr.Zero)
                     return false;
                 else
                 {
@@ -112,10 +111,10 @@ public class ServiceInstallerApi
         finally
         {
             // Both handles are closed on every path. Zero means it was never opened.
-            if (schSCManager.ToInt32() != 0)
+            if (schSCManager != IntPtr.Zero)
                 CloseServiceHandle(schSCManager);
                 
-            if(schService.ToInt32()!=0)
+            if (schService != IntPtr.Zero)
                     CloseServiceHandle(schService);               
         }
     }
@@ -131,11 +130,11 @@ public class ServiceInstallerApi
         try
         {
             sch_SCManager = OpenSCManager(null, null, GENERIC_WRITE);
-            if (sch_SCManager.ToInt32() != 0)
+            if (sch_SCManager != IntPtr.Zero)
             {
                 int DELETE = 0x10000;
                 sch_Service = OpenService(sch_SCManager, svcName, DELETE);
-                if (sch_Service.ToInt32() != 0)
+                if (sch_Service != IntPtr.Zero)
                 {
                     // DeleteService only marks the service for deletion. While the service is
                     // running or other handles stay open, it remains listed until they close.
@@ -158,9 +157,9 @@ public class ServiceInstallerApi
         }
         finally
         {
-            if (sch_Service.ToInt32() != 0)
+            if (sch_Service != IntPtr.Zero)
                 CloseServiceHandle(sch_Service);
-            if (sch_SCManager.ToInt32() != 0)
+            if (sch_SCManager != IntPtr.Zero)
                 CloseServiceHandle(sch_SCManager);
         }
        
@@ -229,8 +228,8 @@ public class ServiceInstallerApi
             // This opens the key for write access even though it is only read, so it fails without
             // admin rights, and the method then returns an empty string. A missing value takes the
             // same path.
-            RegistryKey oKey = Registry.LocalMachine.OpenSubKey(regKey, true);
-            return oKey.GetValue("ObjectName").ToString();
+            using (RegistryKey oKey = Registry.LocalMachine.OpenSubKey(regKey, true))
+                return oKey.GetValue("ObjectName").ToString();
         }
         catch (Exception)
         {
@@ -244,8 +243,8 @@ public class ServiceInstallerApi
         try
         {
             string regKey = string.Format(@"System\CurrentControlSet\Services\{0}", svcName);
-            RegistryKey oKey = Registry.LocalMachine.OpenSubKey(regKey, true);
-            return oKey.GetValue("ImagePath").ToString();
+            using (RegistryKey oKey = Registry.LocalMachine.OpenSubKey(regKey, true))
+                return oKey.GetValue("ImagePath").ToString();
         }
         catch (Exception)
         {

@@ -24,6 +24,9 @@ public class SvcControlTests : IDisposable
         File.Delete(Log);
     }
 
+    // svccontrol's exit code in the last Svc call.
+    static int exitCode;
+
     static string Svc(params string[] args)
     {
         var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "svccontrol.exe") + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
@@ -32,6 +35,7 @@ public class SvcControlTests : IDisposable
         {
             string output = p.StandardOutput.ReadToEnd();
             Assert.True(p.WaitForExit(20000));
+            exitCode = p.ExitCode;
             return output;
         }
     }
@@ -42,20 +46,34 @@ public class SvcControlTests : IDisposable
     public void InstallStartStopUninstall()
     {
         Svc("install", name, "Test service", Path.Combine(Bin, "ServiceControl.TestService.exe"));
+        Assert.Equal(0, exitCode);
         Assert.Equal(Path.Combine(Bin, "ServiceControl.TestService.exe"), ServiceInstallerApi.GetServiceExecutable(name));
         Assert.Equal(ServiceControllerStatus.Stopped, ServiceInstallerApi.ServiceStatus(name));
 
         Svc("start", name);
+        Assert.Equal(0, exitCode);
         Assert.Equal(ServiceControllerStatus.Running, ServiceInstallerApi.ServiceStatus(name));
         Assert.True(ServiceInstallerApi.ServiceSendSignal(name, 129));
 
         Svc("stop", name);
+        Assert.Equal(0, exitCode);
         Assert.Equal(ServiceControllerStatus.Stopped, ServiceInstallerApi.ServiceStatus(name));
         Assert.Equal("start\ncommand 129\nstop\n", Calls);
 
         Svc("uninstall", name);
+        Assert.Equal(0, exitCode);
         Assert.False(ServiceInstallerApi.IsServiceInstalled(name));
         Assert.Equal((ServiceControllerStatus)(-1), ServiceInstallerApi.ServiceStatus(name));
+    }
+
+    [Fact]
+    public void AVerbOnAServiceThatIsNotInstalledExitsWithOne()
+    {
+        foreach (string verb in new[] { "start", "stop", "uninstall" })
+        {
+            Svc(verb, name);
+            Assert.Equal(1, exitCode);
+        }
     }
 
     [Fact]

@@ -28,8 +28,9 @@ namespace QuataRo.Installer.ServicesControl
                     else
                     {
                         // Argument order maps path=[4], name=[2], display=[3]. Null credentials
-                        // install the service under LocalSystem.
-                        ServiceInstallerApi.InstallService(arguments[4], arguments[2], arguments[3], null, null);
+                        // install the service under LocalSystem. A failed install exits with 1.
+                        if (!ServiceInstallerApi.InstallService(arguments[4], arguments[2], arguments[3], null, null))
+                            Environment.ExitCode = 1;
                     }
                     break;
 
@@ -37,17 +38,20 @@ namespace QuataRo.Installer.ServicesControl
                 // the name throws IndexOutOfRangeException.
                 case "stop":
                     ServiceInstallerApi.StopService(arguments[2]);
-                    // Any wait failure or timeout is ignored. The exit code is always 0.
-                    ServiceInstallerApi.WaitForStatus(arguments[2], ServiceControllerStatus.Stopped);
+                    // The exit code is 1 when the service is not stopped within the wait.
+                    if (!ServiceInstallerApi.WaitForStatus(arguments[2], ServiceControllerStatus.Stopped))
+                        Environment.ExitCode = 1;
                     break;
 
                 case "start":
                     ServiceInstallerApi.StartService(arguments[2]);
-                    ServiceInstallerApi.WaitForStatus(arguments[2], ServiceControllerStatus.Running);
+                    if (!ServiceInstallerApi.WaitForStatus(arguments[2], ServiceControllerStatus.Running))
+                        Environment.ExitCode = 1;
                     break;
 
                 case "uninstall":
-                    ServiceInstallerApi.UnInstallService(arguments[2]);
+                    if (!ServiceInstallerApi.UnInstallService(arguments[2]))
+                        Environment.ExitCode = 1;
                     break;
 
                 default:
