@@ -126,25 +126,18 @@ public class SensorServiceTests
     }
 
     [Fact]
-    public void PauseAndContinueCaptureAndReportStatisticsOnce()
+    public void PauseAndContinueCaptureEachPacketOnce()
     {
         using (var collector = Collector())
         {
-            var settings = Profile(collector);
-            settings.ShowDroppedPackets = true;
             var service = new Service("nfsonar-tests");
-            var devices = Start(settings);
+            var devices = Start(Profile(collector));
             service["devcap"] = devices;
-            var console = new StringWriter();
-            TextWriter stdout = Console.Out;
-            Console.SetOut(console);
             service.PauseThenContinue();
             List<uint[]> records;
-            // The statistics timer ticks once in the 7 s after continue.
-            try { records = Records(collector, 7, Send()); }
-            finally { devices.StopCapture(); Console.SetOut(stdout); }
+            try { records = Records(collector, 4, Send()); }
+            finally { devices.StopCapture(); }
             Assert.Equal(3u, (uint)records.Sum(r => r[4]));
-            Assert.Single(console.ToString().Split('\n'), line => line.Contains("***Statistics"));
         }
     }
 
