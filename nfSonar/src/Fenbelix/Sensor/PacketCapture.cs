@@ -1,264 +1,305 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Linq;
-using System.Net.Sockets;
-using System.Net.NetworkInformation;
-using System.Diagnostics;
-using System.Management;
 
 using SharpPcap;
 using SharpPcap.LibPcap;
-
 using PacketDotNet;
-using PacketDotNet.Utils;
 
-using System.Threading;
-using System.ServiceProcess;
-using System.Threading.Tasks;
+using Fenbelix.Sensor.Export;
+using Fenbelix.Sensor.Aggregation;
+using System.Diagnostics;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Timers;
 
 namespace Fenbelix.Sensor
 {
-    /// <summary>
-    /// Starts capture on a worker task and retries every 30 seconds until it succeeds or the token
-    /// is cancelled.
-    /// </summary>
-    class CaptureDevicesManager
+    internal class PacketCapture : IDisposable
     {
+        private readonly DateTime startunixtime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 
-        public static Task Initilize(CaptureDevices devcap, Settings settings, CancellationToken ct, Action<CaptureDevices> started)
-        { 
-            try{ 
-                 return Task.Run(() =>     
-                { 
-                    while (!ct.IsCancellationRequested)
-                    {  
-                        try{
-                               // The started devices are handed back through started, so the
-                               // caller's field holds the running capture.
-                               devcap = new CaptureDevices(settings);
-                               devcap.ChooseInterfaces();
-                               devcap.StartCapture();
-                               started(devcap);
-                        }catch(Exception ex)
-                        {
-                            LogWriter.WriteEvent(ex.Message, EventLogEntryType.Error);
-                            Thread.Sleep(30 * 1000); // Wait before trying again
-                            continue;
-                        } 
-                        
-                        break;
-                    } 
+        private Settings settings;
 
-                    // After a cancellation before any success, devcap can still be the value that
-                    // was passed in.
-                    var ifaces = String.Empty; 
-                    foreach (var cap in devcap.CaptureEngines)
-                    {
-                        // Each description is followed by ",\n"; the last two characters are
-                        // trimmed below.
-                        ifaces += cap.ActiveDevice.Description + ",\n";
-                    }
-                    if (String.IsNullOrEmpty(ifaces))
-                    {
-                        LogWriter.WriteEvent(String.Format("fSonar started, but no interfaces to capture configured.", settings.RemoteHost, ifaces), EventLogEntryType.Information);
-                        return;
-                    }
-                    
-                    // Removes the trailing ",\n", for example "eth0,\neth1,\n" becomes
-                    // "eth0,\neth1".
-                    ifaces =  ifaces.Substring(0, ifaces.Length - 2);
-                    LogWriter.WriteEvent(String.Format("fSonar sending flows to:{0} \nCapturing interfaces: {1}", settings.RemoteHost, ifaces), EventLogEntryType.Information);
+        public InterfaceSettings ActiveDeviceSettings;
+        public SharpPcap.LibPcap.PcapDevice ActiveDevice;
 
-                });
-            }catch(Exception e)
+        //Send NETFLOW
+        private UDPSender udpsender;
+        //Flow exporter
+        private FlowExporter exporter;
+
+        //Queue processor
+        private int QueueSizeLimit = 20000;
+        private object QueueLock = new object();
+        private List<RawCapture> PacketQueue = new List<RawCapture>();
+
+        private bool BackgroundStop = false;
+        private Thread thrPacketProcessor;
+
+        private System.Timers.Timer statTimer = new System.Timers.Timer(5000);
+
+        private static DateTime lasttime = DateTime.Now;
+
+        public PacketCapture(Settings CaptureSettings, SharpPcap.LibPcap.PcapDevice CaptureDevice, InterfaceSettings devicesettings)
+        {
+            this.settings = CaptureSettings;
+            this.ActiveDevice = CaptureDevice;
+            this.ActiveDeviceSettings = devicesettings;
+
+            NetworkChange.NetworkAddressChanged += new NetworkAddressChangedEventHandler(NetworkChange_NetworkAddressChanged);
+
+            string RemoteHost = Properties.Resources.defaultremotehost;
+            UInt16 RemotePort = (UInt16)settings.RemotePort;
+            // The configured host replaces the resource default.
+            RemoteHost = this.settings.RemoteHost;
+
+            //UDP Sender
+            try
             {
-                LogWriter.WriteEvent("fSonar failed to start capture: " + e.Message, EventLogEntryType.Error);
-                Environment.Exit(0);
-            } 
-            return null;
-        }
-    }
+                // Local port 0 lets the system pick a free port for sending.
+                this.udpsender = new UDPSender(0, RemotePort, RemoteHost);
 
-    class LogWriter
-    {
+            }
+            catch (System.Exception ex)
+            {
+                throw ex;
+            }
+
+            //Exporter
+            FlowCacheOptions flowcache = settings.FlowCache;
+            AggregationSchemeOptions aggregationscheme = settings.AggregationScheme;
+            FlowExportOptions flowExport = settings.FlowExport;
+            flowExport.DetectNextHop = settings.DetectNextHopAddress;
+
+            exporter = new FlowExporter(ActiveDeviceSettings, flowcache, aggregationscheme, flowExport, udpsender);
+
+        }
+
+        void NetworkChange_NetworkAddressChanged(object sender, EventArgs e)
+        {
+        }
+
+        public void StartCapture()
+        {
+            // The poller, handler and timer are only set up while the device is closed; a second
+            // call on an open device does nothing.
+            if (ActiveDevice.Opened == false)
+            {
+                // Reset before starting the thread, otherwise a poller started after StopCapture
+                // would exit at once.
+                BackgroundStop = false;
+                thrPacketProcessor = new Thread(PacketQueuePoller);
+                thrPacketProcessor.Name = "Packet queue poller";
+                thrPacketProcessor.IsBackground = true;
+                thrPacketProcessor.Start();
+                //Register our device handler function to handle each captured packet
+                ActiveDevice.OnPacketArrival += new PacketArrivalEventHandler(NewPacketArrival);
+                //Open device
+                ActiveDevice.Open(SharpPcap.DeviceModes.Promiscuous);
+                if (!string.IsNullOrEmpty(ActiveDeviceSettings.CaptureFilter))
+                {
+                    // The filter needs the open device, and an empty or null filter leaves the
+                    // device capturing everything.
+                    ActiveDevice.Filter = ActiveDeviceSettings.CaptureFilter;
+                }
+                //Start capture
+                ActiveDevice.StartCapture();
+
+                // The statistics timer is only wired up when configured; StopCapture takes the
+                // Elapsed handler off again, as closing the device does the packet handler.
+                if (settings.ShowDroppedPackets)
+                {
+                    statTimer.Elapsed += new ElapsedEventHandler(tmrDroppedPacketsStatistics);
+                    statTimer.Start();
+                }
+            }
+        }
+
+        public void StopCapture()
+        {
+            //Stop capturing packets
+            ActiveDevice.StopCapture();
+            //Close network device
+            ActiveDevice.Close();
+
+            statTimer.Stop();
+            statTimer.Elapsed -= tmrDroppedPacketsStatistics;
+
+            // The poller is stopped after the device closes, so no new packets arrive while it
+            // drains its last batch; Join waits until the current batch is finished.
+            if (thrPacketProcessor != null && thrPacketProcessor.IsAlive)
+            {
+                BackgroundStop = true;
+                thrPacketProcessor.Join();
+            }
+        }
+
         /// <summary>
-        /// Writes to the "nfSonar" source and log, creating them on first use, which needs
-        /// administrative rights. Every failure is swallowed, so logging never throws.
+        /// Runs on a timer pool thread every 5 seconds and writes the device counters to the
+        /// console.
         /// </summary>
-        internal static void WriteEvent(string EventText, EventLogEntryType EventType)
+        void tmrDroppedPacketsStatistics(object sender, ElapsedEventArgs e)
+        {
+            ICaptureStatistics stats = ActiveDevice.Statistics;
+            Console.WriteLine("{0}  ***Statistics: receive/drop/inf drop:  {1}/{2}/{3}", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"), stats.ReceivedPackets, stats.DroppedPackets, stats.InterfaceDroppedPackets);
+
+        }
+
+        private void NewPacketArrival(Object sender, SharpPcap.PacketCapture e)
         {
             try
             {
-                if (!EventLog.SourceExists("nfSonar"))
-                    EventLog.CreateEventSource("nfSonar", "nfSonar");
-
-                EventLog.WriteEntry("nfSonar", EventText, EventType);
-            }
-            catch
-            {
-            }
-        }
-    }
-
-    /// <summary>
-    /// Holds the capture engines for the selected pcap devices and starts or stops them together.
-    /// </summary>
-    class CaptureDevices
-    {
-        private const int AF_INET6 = 23;
-
-        List<PcapDevice> ActiveDevices = new List<PcapDevice>();
-        List<NetworkInterface> ActiveInterfaces = new List<NetworkInterface>();
-        public List<PacketCapture> CaptureEngines = new List<PacketCapture>();
-        private Settings settings;
-
-        public CaptureDevices(Settings CaptureSettings)
-        {
-            settings = CaptureSettings;
-        }
-
-        /// <summary>
-        /// The device's own physical address and index, with the capture filter and directions
-        /// that the profile holds for it, if any.
-        /// </summary>
-        private InterfaceSettings DeviceSettings(LibPcapLiveDevice netInterface, int index)
-        {
-            var deviceSettings = new InterfaceSettings(netInterface, index);
-            InterfaceSettings profiled;
-            if (settings.Interfaces.TryGetValue(netInterface.Name, out profiled))
-            {
-                deviceSettings.CaptureFilter = profiled.CaptureFilter;
-                deviceSettings.CaptureIncoming = profiled.CaptureIncoming;
-                deviceSettings.CaptureOutgoing = profiled.CaptureOutgoing;
-            }
-            return deviceSettings;
-        }
-
-        private bool InterfacesFromProfile()
-        {
-            var cdlist = LibPcapLiveDeviceList.Instance;
-
-            if (settings.CaptureAll)
-            {
-                foreach (LibPcapLiveDevice netInterface in cdlist)
+                //Add packet to the queue (it will be processed by packetqueuepoller)
+                lock (QueueLock)
                 {
-                    ActiveDevices.Add(netInterface);
-                    // The interface index is the device's position in the pcap device list, the
-                    // same index used in the console menu.
-                    CaptureEngines.Add(new PacketCapture(settings, netInterface, DeviceSettings(netInterface, cdlist.IndexOf(netInterface))));
-                }
-            }
-            else
-            {
-                foreach (LibPcapLiveDevice netInterface in cdlist)
-                {
-                    // Devices are matched by their pcap device name against the profile's
-                    // Interfaces keys. Names that are not present are skipped without notice.
-                    if (settings.Interfaces.ContainsKey(netInterface.Name))
+                    PacketQueue.Add(e.GetPacket());
+                    if (PacketQueue.Count >= QueueSizeLimit)
                     {
-                        ActiveDevices.Add(netInterface);
-                        CaptureEngines.Add(new PacketCapture(settings, netInterface, DeviceSettings(netInterface, cdlist.IndexOf(netInterface))));
+                        // Reaching the limit discards every queued packet, not just the newest, so
+                        // a burst loses up to QueueSizeLimit packets at once; the poller only ever
+                        // sees lists shorter than the limit.
+                        PacketQueue = new List<RawCapture>();
                     }
                 }
             }
-            return true;
+            catch (System.Exception ex)
+            {
+                LogWriter.WriteEvent("Exception:" + ex.Message, EventLogEntryType.Warning);
+
+            }
+        }
+
+        private void ProcessPacket(RawCapture p)
+        {
+            try
+            {
+                //Convert from RawCapture to packet
+                Packet packet = PacketDotNet.Packet.ParsePacket(p.LinkLayerType, p.Data);
+
+
+                // A frame is outgoing only when its source hardware address matches the configured
+                // interface address as text.
+                bool OutFlag = false;
+
+
+                // Direction is only known for Ethernet frames; any other link type counts as
+                // incoming.
+                if (packet is EthernetPacket eth)
+                {
+                    //Determing packet direction
+                    if (eth.SourceHardwareAddress.ToString() == ActiveDeviceSettings.PhysicalAddress)
+                    {
+                        OutFlag = true;
+                    }
+
+                }
+
+                //Handle packet depending on the collection settings
+                if ((ActiveDeviceSettings.CaptureIncoming && (OutFlag == false)) ||
+                    (ActiveDeviceSettings.CaptureOutgoing && (OutFlag == true)))
+                {
+                    //Extract IP packet
+                    if (packet.Extract<IPPacket>() != null)
+                    {
+                        //Process packet (create bidirectional session, update flow)
+                        exporter.ProcessIPPacket(packet, p.Timeval);
+                    }
+                }
+
+            } // try
+
+            catch (System.Exception)
+            {
+            }
+
+        }
+
+        private void PacketQueuePoller()
+        {
+
+            try
+            {
+                while (BackgroundStop == false)
+                {
+                    // The empty check and the swap below take the lock separately; packets added
+                    // in between are simply included in the swap.
+                    bool queueevmpty;
+
+                    lock (QueueLock)
+                    {
+                        queueevmpty = true;
+
+                        if (PacketQueue.Count > 0)
+                        {
+                            queueevmpty = false;
+                        }
+                    }
+
+                    if (queueevmpty)
+                        Thread.Sleep(250);
+                    else
+                    {
+                        //If queue is not empty take all packets in the queue
+                        List<RawCapture> PacketList;
+                        lock (QueueLock)
+                        {
+                            // Swapping in a new list under the lock hands the whole batch to this
+                            // thread, so parsing and export run without holding QueueLock and the
+                            // capture callback is never blocked by processing.
+                            PacketList = PacketQueue;
+                            PacketQueue = new List<RawCapture>();
+                        }
+
+                        //Process packets
+                        foreach (RawCapture p in PacketList)
+                        {
+                            try
+                            {
+                                //Process packet
+                                this.ProcessPacket(p);
+                            }
+                            catch (ThreadAbortException ex)
+                            {
+                                // Thread aborts are passed on so the thread can end; every other
+                                // per-packet error is swallowed.
+                                throw ex;
+                            }
+                            catch
+                            {
+                            }
+
+                        }
+
+                    }
+
+                }
+            } // try outer
+            catch (System.Exception ex)
+            {
+                // Anything that escapes the loop ends the poller for good; capture keeps queueing
+                // until the limit clears the queue.
+                LogWriter.WriteEvent(ex.Message, EventLogEntryType.Error);
+            }
+
         }
 
         /// <summary>
-        /// Shows WinPcap devices in current computer
+        /// Only the timer and the network change handler are released here; the device and the
+        /// poller are left to StopCapture.
         /// </summary>
-        /// <returns>Returns False if there has any error</returns>
-        /// 
-        public bool ChooseInterfaces()
+        public void Dispose()
         {
-            // Only ActiveDevices is cleared; CaptureEngines keeps what it already holds, so
-            // calling this twice on one instance adds engines again.
-            ActiveDevices.Clear();
-
-            //if runing under "debug" then ask which interface to sniff...
-            if (!settings.IsDebugProfile())      //not running under debug...
+            try
             {
-                return InterfacesFromProfile(); // we are not done yet, but do some common work     
+                NetworkChange.NetworkAddressChanged -= NetworkChange_NetworkAddressChanged;
+                statTimer.Dispose();
             }
-            
-            
-            var cdlist = LibPcapLiveDeviceList.Instance;
-            
-            string version = System.Reflection.Assembly.GetAssembly(typeof(SharpPcap.Pcap)).GetName().Version.ToString();
-            
-            Console.WriteLine("fSonar version {0}, SharpPcap version {1}", version, SharpPcap.Pcap.SharpPcapVersion);
-            Console.WriteLine("fSonar will send flows to {0} {1}", settings.RemoteHost, settings.RemotePort );
-
-            if (cdlist.Count < 1)
+            catch (System.Exception ex)
             {
-                Console.WriteLine("No devices found on this machine");
-                return false;
+                LogWriter.WriteEvent(ex.Message, EventLogEntryType.Error);
             }
-
-            Console.WriteLine();
-            Console.WriteLine("The following devices are available on this machine:");
-            Console.WriteLine("----------------------------------------------------");
-            Console.WriteLine();
-
-            int i = 0;
-
-            // Print out the available devices
-            foreach (LibPcapLiveDevice dev in cdlist)
-            {
-                var addr = String.Empty;
-                foreach (var a in dev.Interface.Addresses)
-                {
-                    // The menu shows the first address that is not IPv6 (family 23 on Windows), or
-                    // nothing if there is none.
-                    if (a.Addr.sa_family == AF_INET6)
-                        continue;
-                    
-                    addr = a.Addr.ToString();
-                    break;
-                } 
-
-                Console.WriteLine("{0}) {1} IP:{2}", i, dev.Description, addr);
-                i++;
-            }
-            Console.WriteLine();
-
-            Console.Write("-- Please choose a device to capture: ");
-            string clientInput = Console.ReadLine();
-
-            if (!string.IsNullOrEmpty(clientInput))
-            {
-                // Input that is not a number falls back to the profile's interfaces. A number
-                // outside the list range makes the indexer throw.
-                if (!int.TryParse(clientInput, out i))     // something wrong with the input? continue 
-                    return InterfacesFromProfile(); // we are not done yet, but do some common work     
-
-                LibPcapLiveDevice NetInterface = cdlist[i];
-                ActiveDevices.Add(NetInterface);                
-                CaptureEngines.Add(new PacketCapture(settings, NetInterface, new InterfaceSettings(NetInterface, i)));
-            }
-            else
-            {
-                return InterfacesFromProfile();             // use the capture settings from the profile
-            }
-            return true;
-        }
-
-        public bool StartCapture()
-        {
-            foreach (PacketCapture captureAgent in CaptureEngines)
-            {
-                captureAgent.StartCapture();
-            }
-            return true;
-        }
-
-        public bool StopCapture()
-        {
-            foreach (PacketCapture captureAgent in CaptureEngines)
-            {
-                captureAgent.StopCapture();
-            }
-            return true;
         }
     }
 }
