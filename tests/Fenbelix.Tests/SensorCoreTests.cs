@@ -149,7 +149,7 @@ public class SensorCoreTests
         using (var collector = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
         {
             var sender = new UDPSender(0, (ushort)((IPEndPoint)collector.Client.LocalEndPoint).Port, "127.0.0.1");
-            new v10FlowSender(sender, template).SendFlows(flows);
+            new v9FlowSender(sender, template).SendFlows(flows);
             sender.Close();
         }
     }

@@ -39,7 +39,7 @@ namespace Fenbelix.Sensor.Export
             {
                 case FlowExportFormat.NetFlowV5:    return new v5FlowSender(udpsender) { DetectNextHop = ExportOptions.DetectNextHop };
                 case FlowExportFormat.NetFlowV9:
-                case FlowExportFormat.IPFIX:        return new v10FlowSender(udpsender, ExportOptions.DefaultTemplate);
+                case FlowExportFormat.IPFIX:        return new v9FlowSender(udpsender, ExportOptions.DefaultTemplate);
                 default: throw new NotSupportedException(String.Format("This version of NetFlow data are not supported. Version: {0}", ExportOptions.ExportEngine));
             }
         }

@@ -5,14 +5,14 @@ using Fenbelix.Sensor.Common;
 
 namespace Fenbelix.Sensor.Export
 {
-	public class v10FlowSender : FlowExportSender
+	public class v9FlowSender : FlowExportSender
 	{
 		private V9Netflow flowGenerator = new V9Netflow(9, (uint)Environment.TickCount, 0x1, 0x1);
 		protected V9Template template;
 
     int MaxFlowsPossible = 0;
 
-		public v10FlowSender(UDPSender udpsender, V9Template template) : base(udpsender)
+		public v9FlowSender(UDPSender udpsender, V9Template template) : base(udpsender)
 		{
 			this.template = template;
       // Leaves 100 bytes of room below MAX_PACKET_SIZE and fits whole records into the rest. For
