@@ -7,7 +7,7 @@ using System.Net.Sockets;
 /// </summary>
 public class UDPSender
 {
-    private UdpClient server;
+    private UdpClient client;
 
     public UDPSender(ushort LocalPort, ushort RemotePort, string RemoteHost)
     {
@@ -23,9 +23,9 @@ public class UDPSender
 
         // The local bind matches the remote family, so IPv6 collectors get an IPv6 socket. Port 0
         // lets the OS choose, and LocalPort is not used.
-        server = new UdpClient(new IPEndPoint(remoteEP.AddressFamily == AddressFamily.InterNetwork ? IPAddress.Any : IPAddress.IPv6Any, 0));
+        client = new UdpClient(new IPEndPoint(remoteEP.AddressFamily == AddressFamily.InterNetwork ? IPAddress.Any : IPAddress.IPv6Any, 0));
 
-        server.Connect(remoteEP);
+        client.Connect(remoteEP);
     }
 
     public void Send(byte[] Buffer, ushort len)
@@ -34,7 +34,7 @@ public class UDPSender
         {
             // Send errors and short sends are both swallowed here, so callers never see a failed
             // send.
-            if (server.Send(Buffer, len) != len)
+            if (client.Send(Buffer, len) != len)
             {
                 throw new Exception("Packet send error - send length not equal to packet length");
             }
@@ -45,6 +45,6 @@ public class UDPSender
 
     public void Close()
     {
-        server.Close();
+        client.Close();
     }
 }

@@ -9,7 +9,7 @@ using Microsoft.Win32;
 /// </summary>
 public class ServiceInstallerApi
 {
-    #region 0PInvoke
+    #region PInvoke
     [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "OpenSCManager")]
     public static extern IntPtr OpenSCManager(string lpMachineName, string lpSCDB, int scParameter);
 

@@ -648,8 +648,8 @@ namespace RoutingTable
 
         public ProtocolFamily IPProtocolFamily
         {
-            get { return ProtocolFamily; }
-            set { ProtocolFamily = value; }
+            get { return protocolFamily; }
+            set { protocolFamily = value; }
         }
 
         public uint InterfaceIndex
@@ -683,7 +683,7 @@ namespace RoutingTable
             get { return nextHopAS; }
             set { nextHopAS = value; }
         }
-        System.Net.Sockets.ProtocolFamily ProtocolFamily = System.Net.Sockets.ProtocolFamily.InterNetwork;
+        ProtocolFamily protocolFamily = ProtocolFamily.InterNetwork;
         System.Int32 metric = -1;
         UInt32 type = 1;
         UInt32 protocol = 1;

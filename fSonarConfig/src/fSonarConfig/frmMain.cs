@@ -93,11 +93,11 @@ namespace fSonarConfig
         }
 
         /// <summary>
-        /// Handles the Load event of the frmConfig control.
+        /// Handles the Load event of the frmMain control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
-        private void frmConfig_Load(object sender, EventArgs e)
+        private void frmMain_Load(object sender, EventArgs e)
         {
             tmrRefreshStatus.Tick += tmrRefreshStatus_Tick;
             tmrRefreshStatus.Interval = 500;
@@ -713,7 +713,7 @@ namespace fSonarConfig
             AutoScaleMode = AutoScaleMode.Font;
             Controls.Add(tsContainer);
             Name = "frmMain";
-            Load += frmConfig_Load;
+            Load += frmMain_Load;
             tsContainer.ContentPanel.ResumeLayout(false);
             tsContainer.ContentPanel.PerformLayout();
             tsContainer.TopToolStripPanel.ResumeLayout(false);

@@ -225,19 +225,19 @@ namespace Fenbelix.Sensor
                 {
                     // The empty check and the swap below take the lock separately; packets added
                     // in between are simply included in the swap.
-                    bool queueevmpty;
+                    bool queueEmpty;
 
                     lock (QueueLock)
                     {
-                        queueevmpty = true;
+                        queueEmpty = true;
 
                         if (PacketQueue.Count > 0)
                         {
-                            queueevmpty = false;
+                            queueEmpty = false;
                         }
                     }
 
-                    if (queueevmpty)
+                    if (queueEmpty)
                         Thread.Sleep(250);
                     else
                     {
