@@ -81,8 +81,8 @@ internal static class FlowBuilderHelpers
         var hex = new StringBuilder();
         foreach (var b in Bytes)
         {
-            hex.Append(hexChars[(int)(b >> 4)]);
-            hex.Append(hexChars[(int)(b & 0x0F)]);
+            hex.Append(hexChars[b >> 4]);
+            hex.Append(hexChars[b & 0x0F]);
         }
 
         return hex.ToString();
@@ -186,10 +186,7 @@ internal static class FlowBuilderHelpers
             try
             {
                 // can copy whole thing, or skip Length bytes
-                int valLength = val.Length;
-                int hdrLength = Length;
-
-                for (int i = hdrLength; i < valLength; i++)
+                for (int i = Length; i < val.Length; i++)
                 {
                     *(pb++) = val[i];
                 }

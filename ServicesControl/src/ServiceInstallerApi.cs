@@ -191,8 +191,7 @@ public class ServiceInstallerApi
         {
             using (ServiceController ctrl = new ServiceController(svcName))
             {
-                ServiceControllerStatus res = ctrl.Status;
-                return res;
+                return ctrl.Status;
             }
         }
         catch (Exception)

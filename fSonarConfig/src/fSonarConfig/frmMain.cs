@@ -305,7 +305,6 @@ namespace fSonarConfig
             {
                 // Load all events for the log registered source
                 var entries = eventLog.Entries;
-                var count = 0;
 
                 for (var i = 0; i < entries.Count; i++)
                 {
@@ -313,7 +312,6 @@ namespace fSonarConfig
                     // A log can hold entries from other sources, so only those written by this
                     // source are listed.
                     if (entry.Source != source) continue;
-                    count++;
 
                     // Format argument 2 is the entry type and argument 1 is the message. A line
                     // reads "time (type) - message".

@@ -77,8 +77,7 @@ namespace fSonarConfig
                     DeviceIndex++;
                     string IPv4 = string.Empty;
                     string IPv6 = string.Empty;
-                    string PhysicalAddress = string.Empty;
-                    PhysicalAddress = adapter.GetPhysicalAddress().ToString();
+                    string PhysicalAddress = adapter.GetPhysicalAddress().ToString();
                     // An adapter with several addresses of one family shows only the last one
                     // listed.
                     foreach (UnicastIPAddressInformation addr in adapter.GetIPProperties().UnicastAddresses)

@@ -50,16 +50,11 @@ namespace Fenbelix.Sensor
 
             NetworkChange.NetworkAddressChanged += new NetworkAddressChangedEventHandler(NetworkChange_NetworkAddressChanged);
 
-            string RemoteHost = Properties.Resources.defaultremotehost;
-            UInt16 RemotePort = (UInt16)settings.RemotePort;
-            // The configured host replaces the resource default.
-            RemoteHost = this.settings.RemoteHost;
-
             //UDP Sender
             try
             {
                 // Local port 0 lets the system pick a free port for sending.
-                this.udpsender = new UDPSender(0, RemotePort, RemoteHost);
+                this.udpsender = new UDPSender(0, (UInt16)settings.RemotePort, settings.RemoteHost);
 
             }
             catch (System.Exception ex)
@@ -68,12 +63,9 @@ namespace Fenbelix.Sensor
             }
 
             //Exporter
-            FlowCacheOptions flowcache = settings.FlowCache;
-            AggregationSchemeOptions aggregationscheme = settings.AggregationScheme;
-            FlowExportOptions flowExport = settings.FlowExport;
-            flowExport.DetectNextHop = settings.DetectNextHopAddress;
+            settings.FlowExport.DetectNextHop = settings.DetectNextHopAddress;
 
-            exporter = new FlowExporter(ActiveDeviceSettings, flowcache, aggregationscheme, flowExport, udpsender);
+            exporter = new FlowExporter(ActiveDeviceSettings, settings.FlowCache, settings.AggregationScheme, settings.FlowExport, udpsender);
 
         }
 

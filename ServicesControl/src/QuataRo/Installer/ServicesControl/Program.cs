@@ -11,7 +11,6 @@ namespace QuataRo.Installer.ServicesControl
         static void Main(string[] args)
         {
             var arguments = Environment.GetCommandLineArgs();
-            var allargs = string.Join(",", arguments.Select(x => x + " ").ToArray());
             // With no verb given, the program exits silently.
             if (arguments.Length <= 1)
                 return;

@@ -55,14 +55,5 @@ namespace Fenbelix.Sensor.Properties {
                 return ResourceManager.GetString("alert", resourceCulture);
             }
         }
-        
-        /// <summary>
-        ///   Поиск локализованной строки, подобной localhost.
-        /// </summary>
-        internal static string defaultremotehost {
-            get {
-                return ResourceManager.GetString("defaultremotehost", resourceCulture);
-            }
-        }
     }
 }

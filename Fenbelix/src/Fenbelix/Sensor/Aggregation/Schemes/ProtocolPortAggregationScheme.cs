@@ -74,8 +74,7 @@ namespace Fenbelix.Sensor.Aggregation.Schemes
         public List<FlowCacheEntry> GetEntriesToExport()
         {
             //getting entries using default aggregation method
-            var entries = GetExportEntries();
-            return entries;
+            return GetExportEntries();
         }
 
 
