@@ -73,8 +73,8 @@ public class ServiceInstallerApi
         int SERVICE_AUTO_START = 0x00000002;
         #endregion
 
-        IntPtr schSCManager = new IntPtr(0);
-        IntPtr schService = new IntPtr(0);
+        IntPtr schSCManager = IntPtr.Zero;
+        IntPtr schService = IntPtr.Zero;
 
         try
         {
@@ -125,8 +125,8 @@ public class ServiceInstallerApi
         // A write right on the manager is enough to open services for deletion. The service itself
         // needs only DELETE.
         int GENERIC_WRITE = 0x40000000;
-        IntPtr sch_SCManager = new IntPtr(0);
-        IntPtr sch_Service = new IntPtr(0);
+        IntPtr sch_SCManager = IntPtr.Zero;
+        IntPtr sch_Service = IntPtr.Zero;
         try
         {
             sch_SCManager = OpenSCManager(null, null, GENERIC_WRITE);

@@ -319,7 +319,7 @@ namespace RoutingTable
                 IntPtr tablePtr = h.AddrOfPinnedObject();
 
                 // get the route table
-                NativeMethods.GetIpForwardTable2(23, tablePtr);
+                NativeMethods.GetIpForwardTable2((UInt16)AddressFamily.InterNetworkV6, tablePtr);
                 // Reads a 64-bit pointer from the buffer, so this path assumes a 64-bit process.
                 IntPtr tablePtrValue = new IntPtr(Marshal.ReadInt64(tablePtr, 0));
 

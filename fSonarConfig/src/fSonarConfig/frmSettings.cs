@@ -12,6 +12,7 @@ using BrightIdeasSoftware;
 using fSonarConfig.View;
 using Fenbelix.Sensor;
 using Fenbelix.Sensor.Common;
+using Fenbelix.Sensor.Export;
 using SharpPcap;
 using SharpPcap.LibPcap;
 
@@ -124,9 +125,9 @@ namespace fSonarConfig
                     string PhysicalAddress = string.Empty;
                     foreach (PcapAddress addr in di.Interface.Addresses)
                     {
-                        // Raw address-family number 2 for IPv4; IPv6 and the hardware address
-                        // entry are told by their kind, as their numbers differ between systems.
-                        if (addr.Addr.sa_family == 2 /*AF_INET*/)
+                        // The address family number for IPv4; IPv6 and the hardware address entry
+                        // are told by their kind, as their numbers differ between systems.
+                        if (addr.Addr.sa_family == (int)AddressFamily.InterNetwork)
                             IPv4 = addr.Addr.ToString();
                         if (addr.Addr.ipAddress?.AddressFamily == AddressFamily.InterNetworkV6)
                             IPv6 = addr.Addr.ToString();
@@ -302,10 +303,10 @@ namespace fSonarConfig
 
         private void ExportTypeChanged(object sender, EventArgs e)
         {
-            // Index 1 shows the panel with the aggregation scheme and V9 template button. Index 2
+            // NetFlow v9 shows the panel with the aggregation scheme and V9 template button. IPFIX
             // shows only the IPFIX template button, which sits inside that same panel.
-            this.panelV9IPFIX.Visible = this.cbExportType.SelectedIndex == 1;
-            this.btEditIPFIXTemplate.Visible = this.cbExportType.SelectedIndex == 2;
+            this.panelV9IPFIX.Visible = this.cbExportType.SelectedIndex == (int)FlowExportFormat.NetFlowV9;
+            this.btEditIPFIXTemplate.Visible = this.cbExportType.SelectedIndex == (int)FlowExportFormat.IPFIX;
 
             SetInfo();
         }
@@ -325,7 +326,7 @@ namespace fSonarConfig
 
            this.toolTipShemeInfo.SetToolTip(this.picInfo, description);
 
-           if (this.cbExportType.SelectedIndex == 1)
+           if (this.cbExportType.SelectedIndex == (int)FlowExportFormat.NetFlowV9)
                this.lbInfo.Text = description;
         }
 
@@ -335,10 +336,10 @@ namespace fSonarConfig
             
             switch (cbExportType.SelectedIndex)
             {
-                case 0:
+                case (int)FlowExportFormat.NetFlowV5:
                     info = Properties.Resources.NetFlowV5Description;
                     break;
-                case 1:
+                case (int)FlowExportFormat.NetFlowV9:
                     // The scheme combo may be empty at first, so a parse failure leaves the info
                     // blank. The Default scheme also shows nothing here.
                     try
@@ -352,7 +353,7 @@ namespace fSonarConfig
                     }
                     catch { }
                     break;
-                case 2:
+                case (int)FlowExportFormat.IPFIX:
                     info = SchemeDescriptions.GetSchemeDescription(Fenbelix.Sensor.Aggregation.AggregationSchemeType.Default); 
                     break;
             }
